@@ -1,0 +1,10 @@
+namespace CalibrationClassLibrary
+{
+    class cDirectoryMaker
+    {
+        internal cDirectoryMaker()
+        {
+
+        }
+    }
+}

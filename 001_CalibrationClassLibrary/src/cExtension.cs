@@ -1,0 +1,10 @@
+namespace CalibrationClassLibrary
+{
+    public class cExtension
+    {
+        public cExtension ()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,36 @@
+/*
+ * Code-behind for the reference connection guide panel; it builds the XAML layout and keeps the
+ * application's reference manager for this panel instance.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using DigitalOpticPowerMeter;
+using System.Windows.Controls.Primitives;
+using Common.ControlExtension;
+using LS3300CalSoft.View.ViewModel;
+using LS3300CalSoft.Model;
+using CalibrationClassLibrary;
+using CalibrationClassLibrary.Model;
+using LS3300CalSoft.Model.Status;
+using LS3300CalSoft.Model.Event;
+
+namespace LS3300CalSoft.View
+{
+    /// <summary>
+    /// Interaction logic for ReferenceConnectionGuideLS3300.xaml
+    /// </summary>
+    public partial class ReferenceConnectionGuideLS3300 : DockPanel
+    {
+        /// <summary>
+        /// The field initializer runs before the constructor body, so App.manager must already be
+        /// set when the panel is created.
+        /// </summary>
+        private cReferenceManager reference = App.manager.getReferenceManager();
+
+        public ReferenceConnectionGuideLS3300()
+        {
+            // Creates the named step, table and report controls.
+            InitializeComponent();
+        }
+    }
+}
