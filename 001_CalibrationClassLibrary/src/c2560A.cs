@@ -131,7 +131,7 @@ namespace CalibrationClassLibrary
         {
             setUsbProductId(USB_PRODUCT_ID);
             setDefinedModel(MODEL_2560A);
-            setAcDc(eAcDc.DC, ENABLED);
+            setAcDc(eAcDc.DC, true);
         }
         public override int getMaxUnit()
         {
@@ -219,27 +219,27 @@ namespace CalibrationClassLibrary
         }
         public override int initializeConfiguration()
         {
-            int e = OK;
+            int e = NO_ERROR;
             // for command encoding protection
-            e = sendCommandHeader(OFF);
-            if (e != OK) {
+            e = sendCommandHeader(0);
+            if (e != NO_ERROR) {
                 return (e);
             }
             // for unlocking user calibration mode
             e = sendUserCalibrationPassword(string.Empty);
-            if (e != OK)
+            if (e != NO_ERROR)
             {
                 return (e);
             }
             // disable deviation
             e = sendDeviationPreset(0);
-            if (e != OK)
+            if (e != NO_ERROR)
             {
                 return (e);
             }
             // set divider equivalent to divide by one
             e = sendDividerDenominator(10);
-            if (e != OK)
+            if (e != NO_ERROR)
             {
                 return (e);
             }
@@ -273,14 +273,14 @@ namespace CalibrationClassLibrary
         }
         internal override int selectOutput(eFunction function, bool external)
         {
-            int e = OK;
+            int e = NO_ERROR;
             // 2750A and 2760A doesn't have a connector selection
             // 2560A output always enabled
             return (e);
         }
         internal override int selectOutput(eWiringType type, int priorityIndex)
         {
-            int e = OK;
+            int e = NO_ERROR;
             // 2750A and 2760A doesn't have a wiring type selection
             // 2560A output always enabled
             return (e);
@@ -299,9 +299,9 @@ namespace CalibrationClassLibrary
         }
         internal override int sendSourceVoltageRange(string range)
         {
-            int e = OK;
+            int e = NO_ERROR;
             e = sendFunction(FUNCTION_CONVERT_TABLE[eFunction.VOLTAGE]);
-            if (e != OK)
+            if (e != NO_ERROR)
             {
                 return (e);
             }
@@ -313,9 +313,9 @@ namespace CalibrationClassLibrary
         }
         internal override int sendSourceCurrentRange(string range)
         {
-            int e = OK;
+            int e = NO_ERROR;
             e = sendFunction(FUNCTION_CONVERT_TABLE[eFunction.CURRENT]);
-            if (e != OK)
+            if (e != NO_ERROR)
             {
                 return (e);
             }
@@ -340,10 +340,10 @@ namespace CalibrationClassLibrary
         }
         internal override int checkInstrumentCondition (ref bool isUnstable, ref bool isNotCorrectedConfig, ref bool isVoltageTripped, ref bool isCurrentTripped)
         {
-            int e = OK;
+            int e = NO_ERROR;
             int cr = 0;
             e = recvStatusCondition(ref cr);
-            if (e != OK)
+            if (e != NO_ERROR)
             {
                 return (e);
             }
@@ -355,10 +355,10 @@ namespace CalibrationClassLibrary
         }
         private int recvStatusCondition(ref int condition)
         {
-            int e = OK;
+            int e = NO_ERROR;
             string recv = string.Empty;
             e = query(":STAT:COND?", ref recv);
-            if (e != OK)
+            if (e != NO_ERROR)
             {
                 return (e);
             }

@@ -189,7 +189,7 @@ namespace CalibrationClassLibrary
 		{
 			int ret = NO_ERROR;
 			cTargetInstrument targetInstrument = targetManager.getTargetInstrument();
-			if (targetInstrument.getRemoteInterface() == cInstrument.eRemoteInterface.USB) { return NO_ERROR; }
+			if (targetInstrument.getRemoteInterface() == cInstrument.eRemoteInterface.NONE) { return NO_ERROR; }
 
 			ret = targetInstrument.backupStandby();
 			if (ret != NO_ERROR) { return ret; }

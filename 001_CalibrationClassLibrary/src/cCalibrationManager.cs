@@ -341,7 +341,7 @@ namespace CalibrationClassLibrary
                 return returnValue;
             }
 
-            if (targetInstrument.getRemoteInterface() != cTargetInstrument.eInterfaceType.NONE)
+            if (targetInstrument.getRemoteInterface() != cInstrument.eRemoteInterface.NONE)
             {
                 if (targetInstrument.isSupported() == true)
                 {
@@ -391,7 +391,7 @@ namespace CalibrationClassLibrary
             }
             this.setCalibrationState(eCalibrationState.REFERENCE_STABLED);
 
-            if (targetInstrument.getRemoteInterface() == cTargetInstrument.eInterfaceType.NONE || targetInstrument.isSupported() == false)
+            if (targetInstrument.getRemoteInterface() == cInstrument.eRemoteInterface.NONE || targetInstrument.isSupported() == false)
             {
                 // for human interface
                 this.releasedPaused = false;
@@ -840,7 +840,7 @@ namespace CalibrationClassLibrary
         {
             var returnValue = NO_ERROR;
 
-            if (targetInstrument.getRemoteInterface() != cTargetInstrument.eInterfaceType.NONE &&
+            if (targetInstrument.getRemoteInterface() != cInstrument.eRemoteInterface.NONE &&
                 targetInstrument.isSupported() == true)
             {
                 if (this.aborted == true)

@@ -70,6 +70,13 @@ namespace CalibrationClassLibrary
             LEAD    /**< LEAD:進み */
         }
 
+        /// <summary>出力状態（値がそのまま :OUTP:STAT に送られる）</summary>
+        internal enum eOutputState
+        {
+            OFF,    /**< 出力オフ */
+            ON      /**< 出力オン */
+        }
+
         /// <summary>配線経路の形式</summary>
         internal enum eWiringType
         {

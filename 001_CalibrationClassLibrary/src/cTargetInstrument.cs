@@ -2,7 +2,7 @@
  * Provides an abstract base for bench instruments that adds, on top of cInstrumentSub, the
  * connection options each instrument offers, its defined and connected identity strings, rating
  * checks and connection image paths. Derived instruments override the virtual tables and checks;
- * the defaults here accept every value and return RET_SUCCESS. Opening can run on a thread-pool
+ * the defaults here accept every value and return NO_ERROR. Opening can run on a thread-pool
  * task that stores its result in returnValue and then notifies the observer from setObserver, so
  * the observer must be set before a background open and getReturnValue read only after the
  * COMPLETE notice. Image paths join a directory shared by all instances with a per-class file
@@ -174,6 +174,8 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
         P3W3,
         // 三相4線
         P3W4,
+        // 結線を変更しない
+        NONE,
     }
     /// <summary>
     /// Maps every wiring mode to a text equal to its member name; a mode added to eWiringType
@@ -354,7 +356,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
         // The text is stored as given with no check; isDefinedSamplingRate is the place where a
         // derived class judges a rate.
         samplingRate = rate;
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -375,7 +377,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
         // Zero or negative counts are stored unchanged; the field starts at
         // DEFAULT_SAMPLING_COUNT.
         samplingCount = count;
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -893,7 +895,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
         /// <returns></returns>
         public int open(bool background)
         {
-            // The background path queues the open on the thread pool and returns RET_SUCCESS at
+            // The background path queues the open on the thread pool and returns NO_ERROR at
             // once; the real result is only known once the COMPLETE notice arrives.
             if (background)
             {
@@ -908,7 +910,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
                 if (t == null)
                     return -15;
                 
-                return RET_SUCCESS;
+                return NO_ERROR;
             }
 
             // The synchronous path returns the open result directly and sends no notice.
@@ -940,7 +942,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     virtual internal int backupStandby()
     {
         // The base needs no standby work and reports success.
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -951,7 +953,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     {
         // The default does nothing and reports success; derived instruments put their setup
         // commands in an override.
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -964,7 +966,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     virtual internal int selectWiring(String element, eWiringType wiringType)
     {
         // Takes a WIRING_CONVERTER key; the base ignores it and reports success.
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -976,7 +978,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     virtual internal int selectMeasurementItem(String element, eMeasurementItem item)
     {
         // The base accepts any item without sending anything.
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -991,7 +993,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     /// <returns></returns>
     virtual internal int selectMeasurementElement(String element, eMeasurementUnit unit, eMeasurementItem item)
     {
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -1003,7 +1005,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     /// <returns></returns>
     virtual internal int selectMeasurementSigma(String element, eMeasurementUnit type, eMeasurementItem item)
     {
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
 
@@ -1016,7 +1018,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     virtual internal int selectInputVoltageRange(String element, String range)
     {
         // The range arrives as text here, unlike the numeric range in isDefinedVoltageRange.
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -1028,7 +1030,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     virtual internal int selectInputCurrentRange(String element, String range, bool external)
     {
         // The external flag is ignored in the base.
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -1039,7 +1041,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     /// <returns></returns>
     virtual internal int enterSensorRatio(String element, String ratio)
     {
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
     /// <summary>
@@ -1052,7 +1054,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
         // The base hands back an empty string with success, so callers must handle an empty
         // reading.
         value=String.Empty;
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 
 
@@ -1066,7 +1068,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
         // The base reports the update as finished at once, so a caller polling this method stops
         // after its first call.
         isUpdated = true;
-        return RET_SUCCESS;
+        return NO_ERROR;
     }
 }
 }

@@ -274,15 +274,15 @@ namespace CalibrationClassLibrary
             Boolean b = false;
             String m = getDefinedModel();
 
-            if (element == ELEMENT1)
+            if (element == 1)
             {
                 b = MODEL_2_UNIT1_DEFINED_TABLE[m];
             }
-            else if (element == ELEMENT2)
+            else if (element == 2)
             {
                 b = MODEL_2_UNIT2_DEFINED_TABLE[m];
             }
-            else if (element == ELEMENT3)
+            else if (element == 3)
             {
                 b = MODEL_2_UNIT3_DEFINED_TABLE[m];
             }
@@ -662,7 +662,7 @@ namespace CalibrationClassLibrary
             Int32 r = 0;
 
             // WT100 cannot change wiring per element
-            if (cTargetInstrument.eWiringType.AUTO != wiringType)
+            if (cTargetInstrument.eWiringType.NONE != wiringType)
             {
                 r = sendInputWiring(WIRING_CONVERTER[wiringType]);
                 if (NO_ERROR != r)

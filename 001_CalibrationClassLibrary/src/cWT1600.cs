@@ -395,7 +395,7 @@ namespace CalibrationClassLibrary
         {
             int errorCode = 0;
 
-            if (!this.isOpened()) return (int)cInstrument.eRetrieveErrorCode.STATE_ERROR;
+            if (!this.isOpened()) return (int)cInstrument.NOT_OPENED;
 
             errorCode = initializeCommand();                    if (errorCode != 0) return errorCode;
             errorCode = initializeIntegrate();                  if (errorCode != 0) return errorCode;
@@ -498,7 +498,7 @@ namespace CalibrationClassLibrary
             return 0;
         }
 
-        private int sendInputWiring(string wiring) { return (int)cInstrument.eRetrieveErrorCode.UNDEFINED_COMMAND_ERROR; }
+        private int sendInputWiring(string wiring) { return (int)cInstrument.NOT_SUPPORTED; }
 
         internal override int selectMeasurementElement(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item)
         {
@@ -518,7 +518,7 @@ namespace CalibrationClassLibrary
             }
             else
             {
-                return (int)cInstrument.eRetrieveErrorCode.UNDEFINED_COMMAND_ERROR;
+                return (int)cInstrument.NOT_SUPPORTED;
             }
 
             errorCode = sendNumericNormalItem(DATA_INDEX, element, ITEM_FUNCTION_CONVERTER[type]);              if (errorCode != 0) return errorCode;
@@ -531,7 +531,7 @@ namespace CalibrationClassLibrary
             return 0;
         }
 
-        internal override int selectMeasurementSigma(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item) { return (int)cInstrument.eRetrieveErrorCode.UNDEFINED_COMMAND_ERROR; }
+        internal override int selectMeasurementSigma(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item) { return (int)cInstrument.NOT_SUPPORTED; }
 
         private int sendNumericNormalItem(int index, string element, string function)
         { return send(":NUM:NORM:ITEM" + index.ToString() + " " + function + "," + element); }

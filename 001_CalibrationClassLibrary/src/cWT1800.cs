@@ -809,7 +809,7 @@ namespace CalibrationClassLibrary
         {
             int errorCode = cInstrument.NO_ERROR;
 
-            if (wiringType != cTargetInstrument.eWiringType.OTHER)
+            if (wiringType != cTargetInstrument.eWiringType.NONE)
             {
                 errorCode = sendInputWiring(WIRING_CONVERTER[wiringType]);
 
@@ -833,7 +833,7 @@ namespace CalibrationClassLibrary
 
             Dictionary<cTargetInstrument.eMeasurementUnit, string> converter;
 
-            if (item == cTargetInstrument.eMeasurementItem.ACRMS)
+            if (item == cTargetInstrument.eMeasurementItem.RMS)
             {
                 converter = MEASURED_VALUE_CONVERTER_ForRMS;
             }

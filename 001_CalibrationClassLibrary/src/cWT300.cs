@@ -806,7 +806,7 @@ namespace CalibrationClassLibrary
         {
             int status = STATUS_SUCCESS;
 
-            if (wiringType != cTargetInstrument.eWiringType.___OFF)
+            if (wiringType != cTargetInstrument.eWiringType.NONE)
             {
                 status = sendInputWiring(WIRING_CONVERTER[wiringType]);
                 if (status != STATUS_SUCCESS) { return status; }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CalibrationClassLibrary;
-using tmctl.visa;
 
 namespace CalibrationClassLibrary
 {

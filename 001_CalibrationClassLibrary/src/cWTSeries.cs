@@ -135,7 +135,7 @@ namespace CalibrationClassLibrary
 
 			#region 基底クラスの処理を呼ぶ
 			ret = base.searchUsbInstrument();
-			if (ret != (int)eReturnValue.NO_ERROR) { return ret; }
+			if (ret != (int)NO_ERROR) { return ret; }
 			#endregion
 
 			List<string> list = new List<string>();
@@ -149,7 +149,7 @@ namespace CalibrationClassLibrary
 			serialNumberArray = list.ToArray();
 			list.Clear();
 
-			return (int)eReturnValue.NO_ERROR;
+			return (int)NO_ERROR;
 		}
 		/// <summary>
 		/// 機器情報の数を返す
@@ -180,9 +180,9 @@ namespace CalibrationClassLibrary
 		/// <returns>実行結果（0:正常終了 他：異常終了）</returns>
 		public override int open()
 		{
-			int ret = (int)eReturnValue.NO_ERROR;
+			int ret = (int)NO_ERROR;
 			ret = base.open();
-			if (ret != (int)eReturnValue.NO_ERROR) { return ret; }
+			if (ret != (int)NO_ERROR) { return ret; }
 
 			#region User's code（プロジェクト実行開始する前に必要な機材接続チェック等を行う）
 
@@ -191,7 +191,7 @@ namespace CalibrationClassLibrary
 			string sn = string.Empty;
 			string option = string.Empty;
 			ret = recvIdentify(ref vendor, ref model, ref sn);
-			if (ret != (int)eReturnValue.NO_ERROR) { return ret; }
+			if (ret != (int)NO_ERROR) { return ret; }
 
 			setConnectedModel(model);
 			if (!isSettableConnectedSerialNumber()) { setConnectedSerialNumber(sn); }
@@ -200,13 +200,13 @@ namespace CalibrationClassLibrary
 			// オプション情報の存在を確認
 			ret = recvOption(ref option);
 			setConnectedOption(option);
-			if (ret != (int)eReturnValue.NO_ERROR) { return ret; }
+			if (ret != (int)NO_ERROR) { return ret; }
 
 			if (option.IndexOf(getDefinedOption()) < 0) { return -36; }
 
 			#endregion
 
-			return (int)eReturnValue.NO_ERROR;
+			return (int)NO_ERROR;
 		}
 
 		/// <summary>
@@ -216,9 +216,9 @@ namespace CalibrationClassLibrary
 		/// <returns>実行結果（0:正常終了 他：異常終了）</returns>
 		public override int close()
 		{
-			int ret = (int)eReturnValue.NO_ERROR;
+			int ret = (int)NO_ERROR;
 			ret = base.close();
-			if (ret != (int)eReturnValue.NO_ERROR) { return ret; }
+			if (ret != (int)NO_ERROR) { return ret; }
 
 			#region User's code（プロジェクト停止する前に必要な接続解除チェック等を行う）
 
@@ -229,16 +229,16 @@ namespace CalibrationClassLibrary
 
 			#endregion
 
-			return (int)eReturnValue.NO_ERROR;
+			return (int)NO_ERROR;
 		}
 
 		internal override int send(string message)
 		{
-			int ret = (int)eReturnValue.NO_ERROR;
+			int ret = (int)NO_ERROR;
 			string tmpVendor = string.Empty;
 
 			ret = base.send(message);
-			if (ret != (int)eReturnValue.NO_ERROR) { return ret; }
+			if (ret != (int)NO_ERROR) { return ret; }
 
 			#region User's code
 
@@ -246,7 +246,7 @@ namespace CalibrationClassLibrary
 			if (message.IndexOf("?") >= 0) { return 0; }
 
 			ret = recvIdentify(ref tmpVendor);
-			if (ret != (int)eReturnValue.NO_ERROR) { return ret; }
+			if (ret != (int)NO_ERROR) { return ret; }
 
 			return 0;
 

@@ -5,9 +5,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using LS3300CalSoft.Model;
-using LS3300CalSoft.Event;
-using Common.ControlExtension;
 
 namespace LS3300CalSoft.View {
     /// <summary>

@@ -4,15 +4,8 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using DigitalOpticPowerMeter;
 using System.Windows.Controls.Primitives;
-using Common.ControlExtension;
-using LS3300CalSoft.View.ViewModel;
-using LS3300CalSoft.Model;
 using CalibrationClassLibrary;
-using CalibrationClassLibrary.Model;
-using LS3300CalSoft.Model.Status;
-using LS3300CalSoft.Model.Event;
 
 namespace LS3300CalSoft.View
 {

@@ -29,12 +29,12 @@ namespace LS3300CalSoft.ViewModel {
 		private bool canAbortExecuteFlag = true;
 
 		private readonly Dictionary<cCalibrationManager.eFunction,string> POINT_FUNCTION_CONVERTER = new Dictionary<cCalibrationManager.eFunction,string>{
-			{cCalibrationManager.eFunction.Volatage    , "V"}
-			,{cCalibrationManager.eFunction.Current    , "A"}
-			,{cCalibrationManager.eFunction.Wiring1P2W , "1P2W"}
-			,{cCalibrationManager.eFunction.Wiring1P3W , "1P3W"}
-			,{cCalibrationManager.eFunction.Wiring3P3W , "3P3W"}
-			,{cCalibrationManager.eFunction.Wiring3P4W , "3P4W"}
+			{cCalibrationManager.eFunction.V           , "V"}
+			,{cCalibrationManager.eFunction.A          , "A"}
+			,{cCalibrationManager.eFunction.P1W2 , "1P2W"}
+			,{cCalibrationManager.eFunction.P1W3 , "1P3W"}
+			,{cCalibrationManager.eFunction.P3W3 , "3P3W"}
+			,{cCalibrationManager.eFunction.P3W4 , "3P4W"}
 		};
 
 		/// <summary>
@@ -45,17 +45,17 @@ namespace LS3300CalSoft.ViewModel {
 		}
 
 		private readonly Dictionary<cTargetInstrument.eMeasurementUnit, string> MEASUREMENT_UNIT_CONVERTER = new Dictionary<cTargetInstrument.eMeasurementUnit, string>{
-			{cTargetInstrument.eMeasurementUnit.Voltage,      Properties.Resources.titleOfVoltage},
-			{cTargetInstrument.eMeasurementUnit.Current,      Properties.Resources.titleOfCurrent},
-			{cTargetInstrument.eMeasurementUnit.ActivePower,  Properties.Resources.titleOfActivePower},
-			{cTargetInstrument.eMeasurementUnit.ReactivePower,Properties.Resources.titleOfReactivePower},
-			{cTargetInstrument.eMeasurementUnit.ApparentPower,Properties.Resources.titleOfApparentPower},
-			{cTargetInstrument.eMeasurementUnit.PhaseAngle  , Properties.Resources.titleOfPhaseDifference},
+			{cTargetInstrument.eMeasurementUnit.VOLTAGE,      Properties.Resources.titleOfVoltage},
+			{cTargetInstrument.eMeasurementUnit.CURRENT,      Properties.Resources.titleOfCurrent},
+			{cTargetInstrument.eMeasurementUnit.ACTIVE_POWER,  Properties.Resources.titleOfActivePower},
+			{cTargetInstrument.eMeasurementUnit.REACTIVE_POWER,Properties.Resources.titleOfReactivePower},
+			{cTargetInstrument.eMeasurementUnit.APPARENT_POWER,Properties.Resources.titleOfApparentPower},
+			{cTargetInstrument.eMeasurementUnit.PHASE_DIFFERENCE  , Properties.Resources.titleOfPhaseDifference},
 		};
 		private readonly Dictionary<cTargetInstrument.eMeasurementItem, string> MEASUREMENT_ITEM_CONVERTER = new Dictionary<cTargetInstrument.eMeasurementItem, string>{
-			{cTargetInstrument.eMeasurementItem.RootMeanSquare,"RMS"},
-			{cTargetInstrument.eMeasurementItem.Mean,          "MEAN"},
-			{cTargetInstrument.eMeasurementItem.DirectCurrent, "DC"},
+			{cTargetInstrument.eMeasurementItem.RMS,"RMS"},
+			{cTargetInstrument.eMeasurementItem.MEAN,          "MEAN"},
+			{cTargetInstrument.eMeasurementItem.DC, "DC"},
 		};
 
 		/// <summary>

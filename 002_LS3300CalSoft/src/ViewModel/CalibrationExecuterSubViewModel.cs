@@ -199,8 +199,8 @@ namespace LS3300CalSoft.ViewModel {
 		}
 
 		private string getFunctionString(cReferenceInstrument instrument){
-			bool voltage = instrument.hasFunction(cReferenceInstrument.eFunction.Voltage);
-			bool current = instrument.hasFunction(cReferenceInstrument.eFunction.Current);
+			bool voltage = instrument.hasFunction(cReferenceInstrument.eFunction.VOLTAGE);
+			bool current = instrument.hasFunction(cReferenceInstrument.eFunction.CURRENT);
 			eReferenceFunc functionIdx;
 			if(voltage && current){
 				functionIdx = eReferenceFunc.Reference_VoltageOrCurrent;

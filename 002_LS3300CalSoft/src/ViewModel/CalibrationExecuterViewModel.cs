@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using CalibrationClassLibrary;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
-using LS3300CalSoft.Model;
 
 
 namespace LS3300CalSoft.ViewModel
@@ -51,12 +50,12 @@ namespace LS3300CalSoft.ViewModel
         #region 校正状態変換リスト
                 // リソースメッセージはCalibrationManagerの状態遷移リストを参考に作成
                 private Dictionary<cCalibrationManager.eCalibrationState, string> calStatusString = new Dictionary<cCalibrationManager.eCalibrationState, string>() {
-                    { cCalibrationManager.eCalibrationState.STATUS_WAIT_RELEASE, LS3300CalSoft.Properties.Resources.ResultMessageOfCalibrationFinished }
-                ,   { cCalibrationManager.eCalibrationState.STATUS_REF_RUNNING, LS3300CalSoft.Properties.Resources.ResultMessageOfReferenceStabilizing }
-                ,   { cCalibrationManager.eCalibrationState.STATUS_REF_FINISHED, LS3300CalSoft.Properties.Resources.ResultMessageOfReferenceStabilized }
-                ,   { cCalibrationManager.eCalibrationState.STATUS_TARGET_RUNNING, LS3300CalSoft.Properties.Resources.ResultMessageOfTargetMeasuring }
-                ,   { cCalibrationManager.eCalibrationState.STATUS_TARGET_FINISHED, LS3300CalSoft.Properties.Resources.ResultMessageOfTargetMeasured }
-                ,   { cCalibrationManager.eCalibrationState.STATUS_WAIT_PAUSED, LS3300CalSoft.Properties.Resources.ResultMessageOfCalibrationPaused }
+                    { cCalibrationManager.eCalibrationState.IDLE, LS3300CalSoft.Properties.Resources.ResultMessageOfCalibrationFinished }
+                ,   { cCalibrationManager.eCalibrationState.REFERENCE_UNSTABLED, LS3300CalSoft.Properties.Resources.ResultMessageOfReferenceStabilizing }
+                ,   { cCalibrationManager.eCalibrationState.REFERENCE_STABLED, LS3300CalSoft.Properties.Resources.ResultMessageOfReferenceStabilized }
+                ,   { cCalibrationManager.eCalibrationState.TARGET_READING, LS3300CalSoft.Properties.Resources.ResultMessageOfTargetMeasuring }
+                ,   { cCalibrationManager.eCalibrationState.TARGET_UPDATED, LS3300CalSoft.Properties.Resources.ResultMessageOfTargetMeasured }
+                ,   { cCalibrationManager.eCalibrationState.PAUSE, LS3300CalSoft.Properties.Resources.ResultMessageOfCalibrationPaused }
                 };
                 #endregion
 
@@ -74,7 +73,7 @@ namespace LS3300CalSoft.ViewModel
 
         private Dictionary<cCalibrationManager.eResult, string> RESULT_CONVERTER = new Dictionary<cCalibrationManager.eResult, string>() {
             { cCalibrationManager.eResult.NONE, "" },
-            { cCalibrationManager.eResult.PASS, "" },
+            { cCalibrationManager.eResult.GOOD, "" },
             { cCalibrationManager.eResult.WARNING, "Warning" },
             { cCalibrationManager.eResult.FAIL, "Fail" },
         };
@@ -308,21 +307,21 @@ namespace LS3300CalSoft.ViewModel
         {
             switch (factor)
             {
-                case (int)cLibraryFacade.eNotifyFactor.REQ_UPDATE:  // 状態変化要求
+                case (int)cCalibrationManager.eNoticeFactor.CHANGE_STATE:  // 状態変化要求
                     //  校正状態変更
                     lock (this.threadSafeObject)
                     {
                         changeState(eViewModelEvent.ChangeState);
                     }
                     break;
-                case (int)cLibraryFacade.eNotifyFactor.REQ_PAUSED:  // 一時停止要求
+                case (int)cCalibrationManager.eNoticeFactor.PAUSE:  // 一時停止要求
                     //  校正一時停止
                     lock (this.threadSafeObject)
                     {
                         changeState(eViewModelEvent.Pause);
                     }
                     break;
-                case (int)cLibraryFacade.eNotifyFactor.REQ_FINISHED:// 終了要求
+                case (int)cCalibrationManager.eNoticeFactor.COMPLETE:// 終了要求
                     //  校正中止
                     lock (this.threadSafeObject)
                     {
@@ -453,7 +452,7 @@ namespace LS3300CalSoft.ViewModel
 
                             // エラーコード確認
                             int returncode = this.information.getCalibrationReturnValue();
-                            if (returncode != ErrorCode.SUCCESS)
+                            if (returncode != cLibraryManager.NO_ERROR)
                             {
                                 // 結果入力中の中断要求はエラー表示なし
                                 if (returncode != -19)
@@ -530,7 +529,7 @@ namespace LS3300CalSoft.ViewModel
 
                             // エラーコード確認
                             int returncode = this.information.getCalibrationReturnValue();
-                            if (returncode != ErrorCode.SUCCESS)
+                            if (returncode != cLibraryManager.NO_ERROR)
                             {
                                 // 結果入力中の中断要求はエラー表示なし
                                 if (returncode != -19)
@@ -841,7 +840,7 @@ namespace LS3300CalSoft.ViewModel
         {
             // 校正アダプタ使用の場合
             if ((target.isSupported() == false) ||
-                (target.getRemoteInterface() == cInstrument.eRemoteInterface.EL_NONE))
+                (target.getRemoteInterface() == cInstrument.eRemoteInterface.NONE))
             {
                 return true;
             }

@@ -93,7 +93,7 @@ namespace LS3300CalSoft.ViewModel
             }
 
             // はい:ShownIfOverwrited , いいえ:NotShow
-            FileNameConfirmationDialogShowMode = YesOrNo ? eFileNameConfirmationDialogShowMode.ShownIfOverwrited : eFileNameConfirmationDialogShowMode.NotShow;
+            FileNameConfirmationDialogShowMode = YesOrNo ? eFileNameConfirmationDialogShowMode.UnshownAndAlwaysYes : eFileNameConfirmationDialogShowMode.UnshownAndAlwaysNo;
         }
 
 

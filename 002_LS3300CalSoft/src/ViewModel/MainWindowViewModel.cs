@@ -1,5 +1,4 @@
 using CalibrationClassLibrary;
-using LS3300CalSoft.Core;
 using LS3300CalSoft.Properties;
 using LS3300CalSoft.View;
 using System;

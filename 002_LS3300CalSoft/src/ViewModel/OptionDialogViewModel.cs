@@ -118,7 +118,7 @@ namespace LS3300CalSoft.ViewModel {
 
             Selected = SelectStringList[CheckSpecorAbs];
 
-            CheckFileNameConfirmationDialogUnshown = (FileNameConfirmationDialogShowMode != eFileNameConfirmationDialogShowMode.Unshown);
+            CheckFileNameConfirmationDialogUnshown = (FileNameConfirmationDialogShowMode != eFileNameConfirmationDialogShowMode.ShownEveryTime);
         }
 
         #endregion

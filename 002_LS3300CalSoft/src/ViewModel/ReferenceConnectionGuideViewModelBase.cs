@@ -12,7 +12,6 @@ namespace LS3300CalSoft.ViewModel
         private cReferenceInstrument[] instrument = new cReferenceInstrument[SIZEOFMAXINSTRUMENT];
         private const int SIZEOFMAXINSTRUMENT = 5;
         private const int SIZEOFMAXUNIT = 5;          
-        private const cReferenceInstrument.eAcDc INSTRUMENTTYPE = cReferenceInstrument.eAcDc.AcDc;
         private int instrumentNotifycount = 0;
         private int instrumentCount = 0;
         private int instrumentUnit = 0;
@@ -1011,7 +1010,7 @@ namespace LS3300CalSoft.ViewModel
                     else
                     {
                         this.setReferenceDefiend(n, eReferenceDefine.Reference_Null);
-                        if (this.instrument[i].getRemoteInterface() == cInstrument.eRemoteInterface.Usb)
+                        if (this.instrument[i].getRemoteInterface() == cInstrument.eRemoteInterface.USBTMC)
                         {
                             if (j == 0)
                             {
@@ -1140,7 +1139,7 @@ namespace LS3300CalSoft.ViewModel
                             continue;
                     }
 
-                    if (this.instrument[i].getRemoteInterface() == cInstrument.eRemoteInterface.Usb)
+                    if (this.instrument[i].getRemoteInterface() == cInstrument.eRemoteInterface.USBTMC)
                     {
                         if (j == 0)
                         {
@@ -1235,8 +1234,8 @@ namespace LS3300CalSoft.ViewModel
         }
         private string getFunctionString(cReferenceInstrument instrument)
         {
-            Boolean volt = instrument.hasFunction(cReferenceInstrument.eFunction.Voltage);
-            Boolean current = instrument.hasFunction(cReferenceInstrument.eFunction.Current);
+            Boolean volt = instrument.hasFunction(cReferenceInstrument.eFunction.VOLTAGE);
+            Boolean current = instrument.hasFunction(cReferenceInstrument.eFunction.CURRENT);
 
             eReferenceFunc key;
             if (volt && current)

@@ -706,10 +706,10 @@ namespace LS3300CalSoft.ViewModel
                         targetClose();
 
                         //エラーが発生してないことを確認
-                        if (instrument.getReturnValue() != (int)cCommonError.eLS3300_Common.LS3300_Common_ERR_None) {
+                        if (instrument.getReturnValue() != cLibraryManager.NO_ERROR) {
                             this.setReportMessage(Resources.ErrorMessageOfTargetFounded, false);
                             this.setReportMessage(ErrorMessage.GetErrorString(instrument.getReturnValue()), true);
-                        } else if (backup.getReturnValue() != (int)cCommonError.eLS3300_Common.LS3300_Common_ERR_None) {
+                        } else if (backup.getReturnValue() != cLibraryManager.NO_ERROR) {
                             this.setReportMessage(Resources.ErrorMessageOfBackupFounded, false);
                             this.setReportMessage(ErrorMessage.GetErrorString(backup.getReturnValue()), true);
                         }
@@ -749,7 +749,7 @@ namespace LS3300CalSoft.ViewModel
                             targetUpdataConnectingStatus();
 
                             //エラーが発生したかどうかを判定
-                            if (instrument.getReturnValue() != (int)cCommonError.eLS3300_Common.LS3300_Common_ERR_None)
+                            if (instrument.getReturnValue() != cLibraryManager.NO_ERROR)
                             {
                                 //ターゲットを切断
                                 targetClose();
@@ -846,7 +846,7 @@ namespace LS3300CalSoft.ViewModel
                             }
 
                             //エラーが発生したかどうかを判定
-                            if (backup.getReturnValue() != (int)cCommonError.eLS3300_Common.LS3300_Common_ERR_None)
+                            if (backup.getReturnValue() != cLibraryManager.NO_ERROR)
                             {
                                 //ターゲットを切断
                                 targetClose();
@@ -999,7 +999,7 @@ namespace LS3300CalSoft.ViewModel
             int index = this.getKey(this.TargetInterfaceParameter, menuRemoteInterface);
             switch (index)
             {
-                case (int)cTargetInstrument.eRemoteInterface.Remote_None:
+                case (int)cTargetInstrument.eRemoteInterface.NONE:
                     this.TargetRemoteInterfaceHeader0 = "";
                     this.TargetRemoteInterfaceHeader1 = "";
                     this.TargetRemoteInterfaceHeader2 = "";
@@ -1011,7 +1011,7 @@ namespace LS3300CalSoft.ViewModel
                     this.VisibilityRemoteGpibTerminatorFlag = System.Windows.Visibility.Hidden;
                     this.VisibilityRemoteEthernetParameterFlag = System.Windows.Visibility.Hidden;
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_RS232:
+                case (int)cTargetInstrument.eRemoteInterface.RS232:
                     this.TargetRemoteInterfaceHeader0 = Properties.Resources.titleOfPortNo;
                     this.TargetRemoteInterfaceHeader1 = Properties.Resources.titleOfBaudRate;
                     this.TargetRemoteInterfaceHeader2 = Properties.Resources.titleOfFormat;
@@ -1023,7 +1023,7 @@ namespace LS3300CalSoft.ViewModel
                     this.VisibilityRemoteGpibTerminatorFlag = System.Windows.Visibility.Hidden;
                     this.VisibilityRemoteEthernetParameterFlag = System.Windows.Visibility.Hidden;
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_Gpib:
+                case (int)cTargetInstrument.eRemoteInterface.GPIB:
                     this.TargetRemoteInterfaceHeader0 = Properties.Resources.titleOfAddress;
                     this.TargetRemoteInterfaceHeader1 = (instrument.isSupported()) ? "" : Properties.Resources.titleOfTerminator;
                     this.TargetRemoteInterfaceHeader2 = "";
@@ -1035,7 +1035,7 @@ namespace LS3300CalSoft.ViewModel
                     this.VisibilityRemoteGpibTerminatorFlag = (instrument.isSupported()) ? System.Windows.Visibility.Hidden : System.Windows.Visibility.Visible;
                     this.VisibilityRemoteEthernetParameterFlag = System.Windows.Visibility.Hidden;
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_USB:
+                case (int)cTargetInstrument.eRemoteInterface.USBTMC:
                     this.TargetRemoteInterfaceHeader0 = Properties.Resources.titleOfSerialNumber;
                     this.TargetRemoteInterfaceHeader1 = "";
                     this.TargetRemoteInterfaceHeader2 = "";
@@ -1047,7 +1047,7 @@ namespace LS3300CalSoft.ViewModel
                     this.VisibilityRemoteGpibTerminatorFlag = System.Windows.Visibility.Hidden;
                     this.VisibilityRemoteEthernetParameterFlag = System.Windows.Visibility.Hidden;
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_Ethernet:
+                case (int)cTargetInstrument.eRemoteInterface.VXI11:
                     this.TargetRemoteInterfaceHeader0 = Properties.Resources.titleOfIPAddress;
                     this.TargetRemoteInterfaceHeader1 = "";
                     this.TargetRemoteInterfaceHeader2 = "";
@@ -1308,18 +1308,18 @@ namespace LS3300CalSoft.ViewModel
 
             switch (ri)
             {
-                case (int)cTargetInstrument.eRemoteInterface.Remote_USB:
+                case (int)cTargetInstrument.eRemoteInterface.USBTMC:
                     instrument.setRemoteParameter(RemoteUsbSerialNumberSelectedItem);
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_Gpib:
+                case (int)cTargetInstrument.eRemoteInterface.GPIB:
                     instrument.setDelimiterEoi(
                       (cTargetInstrument.eDelimiterEoi)this.getKey(TargetGpibTerminator, this.menuTerminator));
                     instrument.setRemoteParameter(TargetGpibParameter);
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_Ethernet:
+                case (int)cTargetInstrument.eRemoteInterface.VXI11:
                     instrument.setRemoteParameter(TargetEthernetParameter);
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_RS232:
+                case (int)cTargetInstrument.eRemoteInterface.RS232:
                     if (int.TryParse(TargetRs232PortNo, out i_rs232PortNo))
                     {
                         i_rs232Baudrate = this.getKey(TargetRs232Baudrate, this.menuBaudrate);
@@ -1333,7 +1333,7 @@ namespace LS3300CalSoft.ViewModel
                           (cTargetInstrument.eRS232Handshaking) i_rs232Handshake);
                     }
                     break;
-                case (int)cTargetInstrument.eRemoteInterface.Remote_None:
+                case (int)cTargetInstrument.eRemoteInterface.NONE:
                     break;
             }
             if (instrument.isSettableConnectedSerialNumber())
@@ -1393,7 +1393,7 @@ namespace LS3300CalSoft.ViewModel
             {
                 return Properties.Resources.InfomationMessageOfSelectRemoteInterface;
             }
-            else if (getKey(this.TargetInterfaceParameter, this.menuRemoteInterface) == (int)cTargetInstrument.eRemoteInterface.Remote_None)
+            else if (getKey(this.TargetInterfaceParameter, this.menuRemoteInterface) == (int)cTargetInstrument.eRemoteInterface.NONE)
             {
                 return Properties.Resources.InfomationMessageOfTargetEnterSerialNumber;
             }

@@ -336,7 +336,7 @@ namespace LS3300CalSoft.ViewModel {
             targetClose();
             backup.clearObserver();
 
-            mainViewModel.JumpPage((int)MainWindowViewModel.eMainControlIndex.Precondition_and_Guide);
+            mainViewModel.JumpPage((int)MainWindowViewModel.ePageNumber.Page_StandbyGuide);
         }
 
         private void calibrateClearResult()
@@ -359,13 +359,13 @@ namespace LS3300CalSoft.ViewModel {
             if (MessageBox.Show(Resources.dialogMessageOfAnotherTarget, Resources.ApplicationTitleString, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.None, MessageBoxOptions.DefaultDesktopOnly) == MessageBoxResult.Yes)
             {
                 mainViewModel.JumpPage(
-                    (int)MainWindowViewModel.eMainControlIndex.Precondition_and_Guide );
+                    (int)MainWindowViewModel.ePageNumber.Page_StandbyGuide );
             }
             else
             {
                 instrumentClose();
                 mainViewModel.JumpPage(
-                    (int)MainWindowViewModel.eMainControlIndex.ComGuide );
+                    (int)MainWindowViewModel.ePageNumber.Page_PatternSelector );
             }
         }
 
@@ -414,7 +414,7 @@ namespace LS3300CalSoft.ViewModel {
         {
             switch (FileNameConfirmationDialogShowMode)
             {
-                case eFileNameConfirmationDialogShowMode.Unshown:
+                case eFileNameConfirmationDialogShowMode.ShownEveryTime:
                     break;
                 case eFileNameConfirmationDialogShowMode.UnshownAndAlwaysYes:
                     return eRenameConfirmationTrigger.RenamedName;
@@ -423,9 +423,9 @@ namespace LS3300CalSoft.ViewModel {
             }
 
             View.FileNameConfirmationDialog window = new View.FileNameConfirmationDialog();
-            ViewModel.FileNameConfirmationDialogViewModel vm_filenameconfirm = (ViewModel.FileNameConfirmationDialogViewModel)mainViewModel.getSubViewModelBase((int)MainWindowViewModel.eSubViewModleIndex.FileNameConfirmationDialog);
+            ViewModel.FileNameConfirmationDialogViewModel vm_filenameconfirm = (ViewModel.FileNameConfirmationDialogViewModel)mainViewModel.getSubViewModelBase((int)MainWindowViewModel.eSubPageNumber.SubPage_FileNameConfirmationDialog);
             vm_filenameconfirm.Active();
-            vm_filenameconfirm.IsChecked = (FileNameConfirmationDialogShowMode != eFileNameConfirmationDialogShowMode.Unshown);
+            vm_filenameconfirm.IsChecked = (FileNameConfirmationDialogShowMode != eFileNameConfirmationDialogShowMode.ShownEveryTime);
             window.DataContext = vm_filenameconfirm;
             window.ShowDialog();
             if (vm_filenameconfirm.IsCanceled)
