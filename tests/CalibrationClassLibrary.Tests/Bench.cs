@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using CalibrationClassLibrary;
 using Xunit;
 
@@ -8,8 +9,8 @@ using Xunit;
 namespace CalibrationClassLibrary.Tests
 {
     /// <summary>
-    /// A fresh HOME with a Documents folder, so that cLibraryManager makes its Calibrate folders there,
-    /// and helpers that lay pattern files from Data/ under Calibrate/Master.
+    /// A fresh HOME with a Documents folder, so that cLibraryManager makes its Calibrate folders there, the
+    /// stand-in pointed at Data/bench.txt, and helpers that lay pattern files from Data/ under Calibrate/Master.
     /// </summary>
     internal sealed class Bench
     {
@@ -22,6 +23,7 @@ namespace CalibrationClassLibrary.Tests
         {
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Home);
+            Environment.SetEnvironmentVariable("TMCTL_BENCH", Path.Combine(DataDirectory, "bench.txt"));
             Manager = new cLibraryManager();
         }
 
@@ -37,6 +39,51 @@ namespace CalibrationClassLibrary.Tests
             string path = Path.Combine(folder, name + ".csv");
             File.WriteAllText(path, edit == null ? text : edit(text));
             return path;
+        }
+
+        /// <summary>Lays the pattern and selects it as PatternSelectorViewModel does.</summary>
+        internal void Select(string file, Func<string, string> edit = null)
+        {
+            AddPattern(file, null, edit);
+            cPatternManager patterns = Manager.getPatternManager();
+            patterns.makePatternFileList();
+            Assert.Equal(cLibraryManager.NO_ERROR, patterns.analyzePatternFile(file));
+        }
+
+        /// <summary>Connects the first reference found on USB as ReferenceConnectionGuideViewModelBase does.</summary>
+        internal cReferenceInstrument ConnectReference(int index = 0)
+        {
+            cReferenceInstrument reference = Manager.getReferenceManager().getReferenceInstrument(index);
+            if (reference.getRemoteInterface() == cInstrument.eRemoteInterface.USBTMC)
+            {
+                Assert.Equal(cLibraryManager.NO_ERROR, reference.searchUsbInstrument());
+                string serial = reference.getUsbSerialNumber(0);
+                reference.setDefinedSerialNumber(0, serial);
+                reference.setRemoteParameter(serial);
+            }
+            Observer done = new Observer();
+            reference.setObserver(done, 0);
+            Assert.Equal(cLibraryManager.NO_ERROR, reference.open(true));
+            done.Wait();
+            return reference;
+        }
+    }
+
+    /// <summary>Counts the notices of a library subject, and waits for them.</summary>
+    internal sealed class Observer : iLibraryObserver
+    {
+        private readonly SemaphoreSlim notices = new SemaphoreSlim(0);
+        internal int LastFactor = -1;
+
+        public void notify(int factor, uint n)
+        {
+            LastFactor = factor;
+            notices.Release();
+        }
+
+        internal void Wait()
+        {
+            Assert.True(notices.Wait(TimeSpan.FromSeconds(30)), "no notice from the library");
         }
     }
 }
