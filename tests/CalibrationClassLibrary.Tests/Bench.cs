@@ -38,6 +38,11 @@ namespace CalibrationClassLibrary.Tests
             string text = File.ReadAllText(Path.Combine(DataDirectory, file));
             string path = Path.Combine(folder, name + ".csv");
             File.WriteAllText(path, edit == null ? text : edit(text));
+            string backupList = Path.Combine(DataDirectory, Path.GetFileNameWithoutExtension(file) + "_Backup.txt");
+            if (File.Exists(backupList))
+            {
+                File.Copy(backupList, Path.Combine(folder, name + "_Backup.txt"));
+            }
             return path;
         }
 
@@ -66,6 +71,31 @@ namespace CalibrationClassLibrary.Tests
             Assert.Equal(cLibraryManager.NO_ERROR, reference.open(true));
             done.Wait();
             return reference;
+        }
+    }
+
+    /// <summary>Connects the target as TargetConnectionGuideViewModel does, and returns what open(true) gave.</summary>
+    internal static class Target
+    {
+        internal static int Connect(cTargetInstrument target, cInstrument.eRemoteInterface line, string parameter)
+        {
+            target.setRemoteInterface(line);
+            if (line == cInstrument.eRemoteInterface.RS232)
+            {
+                target.setDelimiterEoi(cTargetInstrument.eDelimiterEoi.LF);
+                target.setRemoteParameterForRS232(int.Parse(parameter), cInstrumentSub.eRS232BoudRate.___9600BPS,
+                    cInstrumentSub.eRS232Format._8BIT___NO_PARITY_1______STOP_BIT, cInstrumentSub.eRS232Handshaking.NONE);
+            }
+            else
+            {
+                target.setRemoteParameter(parameter);
+            }
+            Observer done = new Observer();
+            target.setObserver(done, 0);
+            Assert.Equal(cLibraryManager.NO_ERROR, target.open(true));
+            done.Wait();
+            target.clearObserver();
+            return target.getReturnValue();
         }
     }
 
