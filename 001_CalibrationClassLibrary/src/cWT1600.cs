@@ -498,7 +498,7 @@ namespace CalibrationClassLibrary
             return 0;
         }
 
-        private int sendInputWiring(string wiring) { return (int)cInstrument.NOT_SUPPORTED; }
+        private int sendInputWiring(string wiring) { return send(":INP:WIR " + wiring); }
 
         internal override int selectMeasurementElement(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item)
         {

@@ -824,7 +824,7 @@ namespace CalibrationClassLibrary
 
         private int sendInputWiring(string wiring)
         {
-            return -14;
+            return send(":INP:WIR " + wiring);
         }
 
         internal override int selectMeasurementElement(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using CalibrationClassLibrary;
 using Xunit;
 
@@ -99,21 +98,27 @@ namespace CalibrationClassLibrary.Tests
         }
     }
 
-    /// <summary>Counts the notices of a library subject, and waits for them.</summary>
+    /// <summary>Keeps the notices of a library subject, and waits for one.</summary>
     internal sealed class Observer : iLibraryObserver
     {
-        private readonly SemaphoreSlim notices = new SemaphoreSlim(0);
-        internal int LastFactor = -1;
+        private readonly System.Collections.Concurrent.BlockingCollection<int> notices = new System.Collections.Concurrent.BlockingCollection<int>();
 
         public void notify(int factor, uint n)
         {
-            LastFactor = factor;
-            notices.Release();
+            notices.Add(factor);
         }
 
-        internal void Wait()
+        /// <summary>Waits for the notice with this factor (COMPLETE of an instrument or the backup is 0).</summary>
+        internal void Wait(int factor = 0)
         {
-            Assert.True(notices.Wait(TimeSpan.FromSeconds(30)), "no notice from the library");
+            while (true)
+            {
+                Assert.True(notices.TryTake(out int seen, TimeSpan.FromSeconds(30)), "no notice from the library");
+                if (seen == factor)
+                {
+                    return;
+                }
+            }
         }
     }
 }

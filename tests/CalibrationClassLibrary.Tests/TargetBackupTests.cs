@@ -17,7 +17,7 @@ namespace CalibrationClassLibrary.Tests
             Assert.Equal(cLibraryManager.NO_ERROR, backup.getReturnValue());
             Assert.Equal(cLibraryManager.NO_ERROR, backup.makeBackupFile(backup.findBackupFile()));
             string file = Assert.Single(Directory.GetFiles(bench.Calibrate("Backup")));
-            Assert.StartsWith("WT310E-C2QD00001-", Path.GetFileName(file));
+            Assert.StartsWith("WT310E-C2QD00003-", Path.GetFileName(file));
             return File.ReadAllText(file);
         }
 
@@ -29,9 +29,9 @@ namespace CalibrationClassLibrary.Tests
             cTargetInstrument target = bench.Manager.getTargetManager().getTargetInstrument();
             cBackupManager backup = bench.Manager.getBackupManager();
 
-            Assert.Equal(cLibraryManager.NO_ERROR, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00001"));
+            Assert.Equal(cLibraryManager.NO_ERROR, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00003"));
             Assert.Equal("WT310E", target.getConnectedModel());
-            Assert.Equal("C2QD00001", target.getConnectedSerialNumber());
+            Assert.Equal("C2QD00003", target.getConnectedSerialNumber());
             Assert.Equal("NONE", target.getConnectedOption());
 
             string first = backUp(bench, backup);
@@ -53,13 +53,13 @@ namespace CalibrationClassLibrary.Tests
             Bench bench = new Bench();
             bench.Select("AC_WT310E_LS3300.csv", t => t.Replace("WT310E,,AC", "WT332E,,AC"));
             cTargetInstrument target = bench.Manager.getTargetManager().getTargetInstrument();
-            Assert.Equal(cLibraryManager.NOT_MATCHED_INSTRUMENT, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00001"));
+            Assert.Equal(cLibraryManager.NOT_MATCHED_INSTRUMENT, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00003"));
             target.close();
 
             bench = new Bench();
             bench.Select("AC_WT310E_LS3300.csv", t => t.Replace("WT310E,,AC", "WT310E,EX1,AC"));
             target = bench.Manager.getTargetManager().getTargetInstrument();
-            Assert.Equal(cLibraryManager.NOT_MATCHED_OPTION, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00001"));
+            Assert.Equal(cLibraryManager.NOT_MATCHED_OPTION, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00003"));
             target.close();
         }
 
