@@ -103,6 +103,22 @@ namespace CalibrationClassLibrary.Tests
             bench.Manager.shutdown();
         }
 
+        [Theory]
+        [InlineData("WT1801-01", "127.0.0.2")]
+        [InlineData("760101-01", "127.0.0.3")]
+        public void RunsTheAcSampleOnAWt1800OrWt1600(string model, string address)
+        {
+            Bench bench = new Bench();
+            cCalibrationManager calibration = ready(bench, "AC_WT310E_LS3300.csv", cInstrument.eRemoteInterface.VXI11, address,
+                t => t.Replace("WT310E,,AC", model + ",,AC"));
+
+            runAll(calibration);
+
+            Assert.Equal("100.0W", calibration.getDisplayedMeasuredValue(2));
+            Assert.Equal(cCalibrationManager.eResult.GOOD, calibration.getResult(2));
+            bench.Manager.shutdown();
+        }
+
         [Fact]
         public void RunsTheDcSampleWithA2560A()
         {
