@@ -44,5 +44,16 @@ namespace LS3300CalSoft.View
         {
 
         }
+
+        // ページの準備と終了確認はビューモデルが受け持つ
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((MainWindowViewModel)DataContext).Window_Loaded(sender, e);
+        }
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            ((MainWindowViewModel)DataContext).Window_Closing(sender, e);
+        }
 	}
 }
