@@ -29,5 +29,10 @@ namespace LS3300CalSoft.View {
                 };
                 BindingOperations.SetBinding(ColumnWidth2, DataGridTextColumn.WidthProperty, width2);
         }
+
+        // 選択されたパターンをビューモデルへ渡す
+        private void listOfPattern_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            ((ViewModel.PatternSelectorViewModel)DataContext).CalibrationPatternSelectionChanged(sender, e);
+        }
     }
 }

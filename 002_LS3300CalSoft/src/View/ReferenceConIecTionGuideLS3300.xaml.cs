@@ -25,5 +25,11 @@ namespace LS3300CalSoft.View
             // Creates the named step, table and report controls.
             InitializeComponent();
         }
+
+        // USBのシリアル番号一覧を開くたびに検索し直す
+        private void comboBoxOfSerialInterface_DropDownOpened(object sender, System.EventArgs e)
+        {
+            ((ViewModel.ReferenceConnectionGuideViewModelBase)DataContext).comboBoxOfSerialInterface_DropDownOpened(sender, e);
+        }
     }
 }

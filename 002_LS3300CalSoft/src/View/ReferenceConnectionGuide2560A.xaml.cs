@@ -19,5 +19,11 @@ namespace LS3300CalSoft.View
         {
 
         }
+
+        // USBのシリアル番号一覧を開くたびに検索し直す
+        private void comboBoxOfSerialInterface_DropDownOpened(object sender, System.EventArgs e)
+        {
+            ((ViewModel.ReferenceConnectionGuideViewModelBase)DataContext).comboBoxOfSerialInterface_DropDownOpened(sender, e);
+        }
     }
 }

@@ -74,7 +74,7 @@ namespace LS3300CalSoft.ViewModel
         private Visibility visibilityConfirmExecuteFlag = Visibility.Hidden;
         private bool canConfirmExecuteFlag = true;
         private Visibility visibilityAbortExecuteFlag = Visibility.Hidden;
-        private bool CanAbortExecuteFlag = true;
+        private bool canAbortExecuteFlag = true;
         private Visibility  visibilityDisconnectExecuteFlag = Visibility.Hidden;
         private bool canDisconnectExecuteFlag = true;
         private bool canPrevExecuteFlag = false;
@@ -340,15 +340,15 @@ namespace LS3300CalSoft.ViewModel
                 this.RaisePropertyChanged("VisibilityAbortExecuteFlag");
             }
         }
-        public bool canAbortExecuteFlag
+        public bool CanAbortExecuteFlag
         {
             get 
             {
-                return this.CanAbortExecuteFlag;
+                return this.canAbortExecuteFlag;
             }
             set
             {
-                this.CanAbortExecuteFlag = value;
+                this.canAbortExecuteFlag = value;
                 this.RaisePropertyChanged("CanAbortExecuteFlag");
             }
         }
@@ -787,7 +787,7 @@ namespace LS3300CalSoft.ViewModel
                 {
                     if (j != 0) continue;
                     this.instrument[i].searchUsbInstrument();
-                    string serial = this.getRemoteUsbSerialNumberSelectedItem(i);
+                    string serial = this.getRemoteUsbSerialNumberSelectedItem(n);
                     ObservableCollection<string> list = new ObservableCollection<string>();
                     for (int k = 0; k < this.instrument[i].getUsbSerialNumberCount(); ++k)
                     {
@@ -959,7 +959,7 @@ namespace LS3300CalSoft.ViewModel
                 for (int j = 0; j < this.instrument[i].getMaxUnit(); ++j, ++n)
                 {
                     if (j != 0) continue;
-                    if (this.getReferenceDefiend(i) != eReferenceDefine.Reference_Null) continue;
+                    if (this.getReferenceDefiend(n) != eReferenceDefine.Reference_Null) continue;
 
                     ret = false;
                 }

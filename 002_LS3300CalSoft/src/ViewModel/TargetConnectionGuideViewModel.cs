@@ -142,7 +142,7 @@ namespace LS3300CalSoft.ViewModel
         private System.Windows.Visibility visibilityConfirmExecuteFlag = System.Windows.Visibility.Hidden;
         private bool canConfirmExecuteFlag = true;
         private System.Windows.Visibility visibilityAbortExecuteFlag = System.Windows.Visibility.Hidden;
-        private bool CanAbortExecuteFlag = true;
+        private bool canAbortExecuteFlag = true;
         private System.Windows.Visibility visibilityDisconnectExecuteFlag = System.Windows.Visibility.Hidden;
         private bool canDisconnectExecuteFlag = true;
         private bool isFocused = false;
@@ -394,14 +394,14 @@ namespace LS3300CalSoft.ViewModel
             get { return this.visibilityAbortExecuteFlag; }
         }
 
-        public bool canAbortExecuteFlag
+        public bool CanAbortExecuteFlag
         {
             set
             {
-                this.CanAbortExecuteFlag = value;
+                this.canAbortExecuteFlag = value;
                 this.RaisePropertyChanged("CanAbortExecuteFlag");
             }
-            get { return this.CanAbortExecuteFlag; }
+            get { return this.canAbortExecuteFlag; }
         }
 
 
@@ -1235,6 +1235,7 @@ namespace LS3300CalSoft.ViewModel
         }
         //接続確認コマンド送信中断のクリア
         protected void instrumentsClearAbort(){
+            instrument.clearAbort();
         }
 
         //ターゲットにコマンドを送信してバックアップデータを取得開始
