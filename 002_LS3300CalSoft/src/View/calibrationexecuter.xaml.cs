@@ -101,6 +101,47 @@ namespace LS3300CalSoft.View
             // ColumnWidth8 gets only a visibility binding; its width is not bound and stays at the
             // grid's default.
             BindingOperations.SetBinding(ColumnWidth8, DataGridTextColumn.VisibilityProperty, judge);
+            // The header checkbox sits in the column header, outside the rows' DataContext, so it is
+            // bound the same way.
+            Binding allCheck = new Binding("DataContext.AllCheckStatus")
+            {
+                Source = this,
+                Mode = BindingMode.OneWay
+            };
+            BindingOperations.SetBinding(AllCheckBox, CheckBox.IsCheckedProperty, allCheck);
+        }
+
+        private ViewModel.CalibrationExecuterViewModel viewModel
+        {
+            get { return (ViewModel.CalibrationExecuterViewModel)DataContext; }
+        }
+
+        // 校正表のイベントはビューモデルが受け持つ
+        private void listOfPoint_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            viewModel.dataGridOfPattern_SelectionChanged(sender, e);
+        }
+
+        private void listOfPoint_Loaded(object sender, RoutedEventArgs e)
+        {
+            viewModel.dataGridOfPatternLoaded(sender, e);
+        }
+
+        private void AllCheckBox_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.AllCheckBox_Click(sender, e);
+        }
+
+        // The view model applies the check to the current row, so the clicked row is selected first.
+        private void CheckBox_Click(object sender, RoutedEventArgs e)
+        {
+            listOfPoint.SelectedItem = ((FrameworkElement)sender).DataContext;
+            viewModel.CheckBox_Click(sender, e);
+        }
+
+        private void textBoxInput_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
+        {
+            viewModel.textBoxOfResultValuePreviewTextInput(sender, e);
         }
 	}
 }
