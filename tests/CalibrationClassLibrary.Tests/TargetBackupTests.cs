@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using CalibrationClassLibrary;
 using Xunit;
 
@@ -22,7 +23,7 @@ namespace CalibrationClassLibrary.Tests
         }
 
         [Fact]
-        public void ConnectsTheWt310eBacksItUpAndRestoresIt()
+        public async Task ConnectsTheWt310eBacksItUpAndRestoresIt()
         {
             Bench bench = new Bench();
             bench.Select("AC_WT310E_LS3300.csv");
@@ -40,7 +41,7 @@ namespace CalibrationClassLibrary.Tests
 
             Assert.Equal(cLibraryManager.NO_ERROR, target.initializeConfiguration());   // sends the pattern's :RATE 0.5
             Assert.Equal(cLibraryManager.NO_ERROR, backup.readBackupFile());
-            Assert.Equal(cLibraryManager.NO_ERROR, backup.sendCommandListAwait(false).Result);
+            Assert.Equal(cLibraryManager.NO_ERROR, await backup.sendCommandListAwait(false));
 
             File.Delete(Assert.Single(Directory.GetFiles(bench.Calibrate("Backup"))));
             Assert.Equal(first, backUp(bench, backup));
@@ -79,7 +80,7 @@ namespace CalibrationClassLibrary.Tests
         }
 
         [Fact]
-        public void UnknownModelOpensWithoutModelCheckAndManualEntryBacksUpNothing()
+        public async Task UnknownModelOpensWithoutModelCheckAndManualEntryBacksUpNothing()
         {
             Bench bench = new Bench();
             bench.Select("AC_WT310E_LS3300.csv", t => t.Replace("WT310E,,AC", "XY100,,AC"));
@@ -93,7 +94,7 @@ namespace CalibrationClassLibrary.Tests
             Assert.Equal(cLibraryManager.CANT_OPEN, target.open());
             Assert.Equal(cLibraryManager.NO_ERROR, backup.readBackupCommandFile());
             Assert.Equal(cLibraryManager.NO_ERROR, backup.sendCommandList());
-            Assert.Equal(cLibraryManager.NO_ERROR, backup.sendCommandListAwait(false).Result);
+            Assert.Equal(cLibraryManager.NO_ERROR, await backup.sendCommandListAwait(false));
             Assert.False(target.isOpened());
         }
     }
