@@ -134,6 +134,19 @@ namespace CalibrationClassLibrary.Tests
             bench.Manager.shutdown();
         }
 
+        /// <summary>Starts the first point on a target the library doesn't know, and waits until it pauses for the typed value.</summary>
+        private static cCalibrationManager pausedForATypedValue(Bench bench, out Observer notices)
+        {
+            cCalibrationManager calibration = ready(bench, "AC_WT310E_LS3300.csv", cInstrument.eRemoteInterface.NONE, "X0001",
+                t => t.Replace("WT310E,,AC", "XY100,,AC"));
+            notices = new Observer();
+            calibration.setObserver(notices, 0);
+            calibration.setSelectedCalibrationPointIndex(0);
+            Assert.Equal(cLibraryManager.NO_ERROR, calibration.runCalibration());
+            notices.Wait((int)cCalibrationManager.eNoticeFactor.PAUSE);
+            return calibration;
+        }
+
         /// <summary>Manual entry: the point pauses for the typed value, which is judged against the tolerance.</summary>
         [Theory]
         [InlineData("100.05", cCalibrationManager.eResult.GOOD, "20%")]      // within 70% of the tolerance (±0.25V)
@@ -143,14 +156,7 @@ namespace CalibrationClassLibrary.Tests
         public void ATypedValueIsJudgedForATargetTheLibraryDoesNotKnow(string typed, cCalibrationManager.eResult expected, string percentOfSpec)
         {
             Bench bench = new Bench();
-            cCalibrationManager calibration = ready(bench, "AC_WT310E_LS3300.csv", cInstrument.eRemoteInterface.NONE, "X0001",
-                t => t.Replace("WT310E,,AC", "XY100,,AC"));
-            Observer notices = new Observer();
-            calibration.setObserver(notices, 0);
-            calibration.setSelectedCalibrationPointIndex(0);
-
-            Assert.Equal(cLibraryManager.NO_ERROR, calibration.runCalibration());
-            notices.Wait((int)cCalibrationManager.eNoticeFactor.PAUSE);
+            cCalibrationManager calibration = pausedForATypedValue(bench, out Observer notices);
             Assert.Equal(cCalibrationManager.eCalibrationState.PAUSE, calibration.getCalibrationState());
             Assert.Equal("1", outputOf("91N000001"));
             calibration.setDisplayedMeasuredValue(typed);
@@ -169,14 +175,7 @@ namespace CalibrationClassLibrary.Tests
         public void AbortWhileWaitingForTheTypedValueTurnsTheOutputOff()
         {
             Bench bench = new Bench();
-            cCalibrationManager calibration = ready(bench, "AC_WT310E_LS3300.csv", cInstrument.eRemoteInterface.NONE, "X0001",
-                t => t.Replace("WT310E,,AC", "XY100,,AC"));
-            Observer notices = new Observer();
-            calibration.setObserver(notices, 0);
-            calibration.setSelectedCalibrationPointIndex(0);
-
-            Assert.Equal(cLibraryManager.NO_ERROR, calibration.runCalibration());
-            notices.Wait((int)cCalibrationManager.eNoticeFactor.PAUSE);
+            cCalibrationManager calibration = pausedForATypedValue(bench, out Observer notices);
             Assert.Equal(cLibraryManager.NO_ERROR, calibration.abort());
             notices.Wait((int)cCalibrationManager.eNoticeFactor.COMPLETE);
 

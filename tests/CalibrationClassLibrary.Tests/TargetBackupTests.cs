@@ -48,19 +48,15 @@ namespace CalibrationClassLibrary.Tests
             bench.Manager.shutdown();
         }
 
-        [Fact]
-        public void RefusesAnotherModelOrAMissingOption()
+        [Theory]
+        [InlineData("WT332E,,AC", cLibraryManager.NOT_MATCHED_INSTRUMENT)]   // the pattern names another model
+        [InlineData("WT310E,EX1,AC", cLibraryManager.NOT_MATCHED_OPTION)]    // an option the instrument lacks
+        public void RefusesAnotherModelOrAMissingOption(string targetRow, int expected)
         {
             Bench bench = new Bench();
-            bench.Select("AC_WT310E_LS3300.csv", t => t.Replace("WT310E,,AC", "WT332E,,AC"));
+            bench.Select("AC_WT310E_LS3300.csv", t => t.Replace("WT310E,,AC", targetRow));
             cTargetInstrument target = bench.Manager.getTargetManager().getTargetInstrument();
-            Assert.Equal(cLibraryManager.NOT_MATCHED_INSTRUMENT, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00003"));
-            target.close();
-
-            bench = new Bench();
-            bench.Select("AC_WT310E_LS3300.csv", t => t.Replace("WT310E,,AC", "WT310E,EX1,AC"));
-            target = bench.Manager.getTargetManager().getTargetInstrument();
-            Assert.Equal(cLibraryManager.NOT_MATCHED_OPTION, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00003"));
+            Assert.Equal(expected, Target.Connect(target, cInstrument.eRemoteInterface.USBTMC, "C2QD00003"));
             target.close();
         }
 

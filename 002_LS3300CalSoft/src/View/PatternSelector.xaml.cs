@@ -30,9 +30,10 @@ namespace LS3300CalSoft.View {
                 BindingOperations.SetBinding(ColumnWidth2, DataGridTextColumn.WidthProperty, width2);
         }
 
-        // 選択されたパターンをビューモデルへ渡す
+        // 選択されたパターンをビューモデルへ渡す (the list is also cleared while the page is taken down, when the
+        // DataContext is no longer this page's)
         private void listOfPattern_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            ((ViewModel.PatternSelectorViewModel)DataContext).CalibrationPatternSelectionChanged(sender, e);
+            (DataContext as ViewModel.PatternSelectorViewModel)?.CalibrationPatternSelectionChanged(sender, e);
         }
     }
 }

@@ -116,10 +116,11 @@ namespace LS3300CalSoft.View
             get { return (ViewModel.CalibrationExecuterViewModel)DataContext; }
         }
 
-        // 校正表のイベントはビューモデルが受け持つ
+        // 校正表のイベントはビューモデルが受け持つ (the grid is also cleared while the page is taken down, when the
+        // DataContext is no longer this page's)
         private void listOfPoint_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            viewModel.dataGridOfPattern_SelectionChanged(sender, e);
+            (DataContext as ViewModel.CalibrationExecuterViewModel)?.dataGridOfPattern_SelectionChanged(sender, e);
         }
 
         private void listOfPoint_Loaded(object sender, RoutedEventArgs e)
