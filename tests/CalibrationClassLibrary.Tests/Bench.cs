@@ -15,8 +15,19 @@ namespace CalibrationClassLibrary.Tests
     {
         internal static readonly string DataDirectory = Path.Combine(AppContext.BaseDirectory, "Data");
 
-        internal readonly string Home = Path.Combine(Path.GetTempPath(), "calbench-" + Guid.NewGuid().ToString("N"));
+        /// <summary>Every bench of a run lies under one folder, emptied when the run starts.</summary>
+        private static readonly string Root = Path.Combine(Path.GetTempPath(), "calbench");
+
+        internal readonly string Home = Path.Combine(Root, Guid.NewGuid().ToString("N"));
         internal readonly cLibraryManager Manager;
+
+        static Bench()
+        {
+            if (Directory.Exists(Root))
+            {
+                Directory.Delete(Root, true);
+            }
+        }
 
         internal Bench()
         {
