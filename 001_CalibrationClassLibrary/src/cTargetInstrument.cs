@@ -162,7 +162,8 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
 
 
     /// <summary>
-    /// Wiring modes taken by selectWiring; each name pairs with a text in WIRING_CONVERTER.
+    /// Wiring modes taken by selectWiring; each name pairs with a text in WIRING_CONVERTER, but for
+    /// NONE, which leaves the wiring as it is and is never looked up.
     /// </summary>
     internal enum eWiringType
     {
