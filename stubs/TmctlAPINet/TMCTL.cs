@@ -176,16 +176,13 @@ namespace TmctlAPINet
 
         public int SearchDevices(int wire, DEVICELIST[] list, int max, ref int count, string option)
         {
-            lock (bench)
+            DEVICELISTEx[] found = new DEVICELISTEx[max];
+            SearchDevicesEx(wire, found, max, ref count, option);
+            for (int i = 0; i < count; i++)
             {
-                Device[] found = devices.Where(x => x.Wire == wire).Take(max).ToArray();
-                for (int i = 0; i < found.Length; i++)
-                {
-                    list[i].adr = found[i].Address;
-                }
-                count = found.Length;
-                return 0;
+                list[i].adr = found[i].adr;
             }
+            return 0;
         }
 
         public int SearchDevicesEx(int wire, DEVICELISTEx[] list, int max, ref int count, string option)
