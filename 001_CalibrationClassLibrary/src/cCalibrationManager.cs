@@ -195,8 +195,8 @@ namespace CalibrationClassLibrary
         private UInt32 userNumber = 0;
         private eCalibrationState calibrationState = eCalibrationState.IDLE;
         private Int32 calibrationReturnValue = 0;
-        private Boolean releasedPaused = false;
-        private Boolean aborted = false;
+        private volatile Boolean releasedPaused = false;
+        private volatile Boolean aborted = false;
         private Int32 selectedCalibrationPointIndex = 0;
         private cCalibrationPoint[] calibrationPoint = new cCalibrationPoint[0];
         private String masterDirectoryPath = String.Empty;

@@ -19,6 +19,7 @@ namespace LS3300CalSoft.View
         public CalibrationExecuter()
 		{
             InitializeComponent();
+            DataContextChanged += (sender, e) => shownViewModel = e.NewValue as ViewModel.CalibrationExecuterViewModel ?? shownViewModel;
             // DataGridTextColumn is not part of the visual tree and does not inherit a
             // DataContext, so the binding uses this panel as Source and walks into its
             // DataContext. TwoWay writes a column width changed by the user back to the view-model
@@ -117,10 +118,12 @@ namespace LS3300CalSoft.View
         }
 
         // 校正表のイベントはビューモデルが受け持つ (the grid is also cleared while the page is taken down, when the
-        // DataContext is no longer this page's)
+        // DataContext is no longer this page's: the view model the page was shown with then restores its row)
+        private ViewModel.CalibrationExecuterViewModel shownViewModel;
+
         private void listOfPoint_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            (DataContext as ViewModel.CalibrationExecuterViewModel)?.dataGridOfPattern_SelectionChanged(sender, e);
+            shownViewModel?.dataGridOfPattern_SelectionChanged(sender, e);
         }
 
         private void listOfPoint_Loaded(object sender, RoutedEventArgs e)
