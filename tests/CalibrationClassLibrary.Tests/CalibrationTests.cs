@@ -36,17 +36,12 @@ namespace CalibrationClassLibrary.Tests
         {
             Observer notices = new Observer();
             calibration.setObserver(notices, 0);
-            for (int point = calibration.getNextCalibrationPoint(0, true); !calibration.isFinalCalibrationPoint(point, true);
-                point = calibration.getNextCalibrationPoint(point + 1, true))
+            for (int point = calibration.getNextCalibrationPoint(0, true); point >= 0; point = calibration.getNextCalibrationPoint(point + 1, true))
             {
                 calibration.setSelectedCalibrationPointIndex(point);
                 Assert.Equal(cLibraryManager.NO_ERROR, calibration.runCalibration());
                 notices.Wait((int)cCalibrationManager.eNoticeFactor.COMPLETE);
                 Assert.Equal(cLibraryManager.NO_ERROR, calibration.getCalibrationReturnValue());
-                if (point + 1 >= calibration.getCalibrationPointCount())
-                {
-                    break;
-                }
             }
             calibration.clearObserver();
         }
