@@ -193,7 +193,7 @@ namespace CalibrationClassLibrary
         private cTargetManager targetManager = null;
         private iLibraryObserver calibrationObserver = null;
         private UInt32 userNumber = 0;
-        private eCalibrationState calibrationState = eCalibrationState.IDLE;
+        private volatile eCalibrationState calibrationState = eCalibrationState.IDLE;
         private Int32 calibrationReturnValue = 0;
         private volatile Boolean releasedPaused = false;
         private volatile Boolean aborted = false;
