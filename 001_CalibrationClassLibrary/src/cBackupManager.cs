@@ -51,8 +51,9 @@ namespace CalibrationClassLibrary
 		}
 		public void notifyObserver(int factor)
 		{
-			if (backupObserver == null) { return; }
-			backupObserver.notify(factor, userNumber);
+			iLibraryObserver observer = backupObserver;
+			if (observer == null) { return; }
+			observer.notify(factor, userNumber);
 		}
 		#endregion
 		#region コマンドファイル作成

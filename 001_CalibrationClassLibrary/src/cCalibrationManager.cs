@@ -195,6 +195,7 @@ namespace CalibrationClassLibrary
         private UInt32 userNumber = 0;
         private volatile eCalibrationState calibrationState = eCalibrationState.IDLE;
         private Int32 calibrationReturnValue = 0;
+        private Int32 calibrating = 0; // 校正実行中（設定中で状態がIDLEの間も含む）
         private volatile Boolean releasedPaused = false;
         private volatile Boolean aborted = false;
         private Int32 selectedCalibrationPointIndex = 0;
@@ -251,9 +252,10 @@ namespace CalibrationClassLibrary
 
         public void notifyObserver(Int32 factor)
         {
-            if (this.calibrationObserver != null)
+            iLibraryObserver observer = this.calibrationObserver;
+            if (observer != null)
             {
-                this.calibrationObserver.notify(factor, this.userNumber);
+                observer.notify(factor, this.userNumber);
             }
         }
 
@@ -283,7 +285,22 @@ namespace CalibrationClassLibrary
         {
             var task = System.Threading.Tasks.Task.Run(() =>
             {
-                this.calibrationReturnValue = this.calibrate();
+                // 設定中は状態がIDLEのままなので、実行中の校正があれば受け付けない
+                if (System.Threading.Interlocked.Exchange(ref this.calibrating, 1) != 0)
+                {
+                    this.calibrationReturnValue = ALREADY_EXECUTION;
+                }
+                else
+                {
+                    try
+                    {
+                        this.calibrationReturnValue = this.calibrate();
+                    }
+                    finally
+                    {
+                        System.Threading.Interlocked.Exchange(ref this.calibrating, 0);
+                    }
+                }
                 this.notifyObserver((Int32)eNoticeFactor.COMPLETE);
             });
             if (task == null)

@@ -123,7 +123,7 @@ namespace CalibrationClassLibrary
         private const string EXPONENTIAL_REGEX      = @"[Ee]";                                                                                                                                               // 指数記号
         private const string E_NOTATION_REGEX       = @"([Ee][+-]?[0-9]+)?";                                                                                                                                 // 指数部
         private const string SI_PREFIX_SYMBOL_REGEX = @"[" + SI_PREFIX_SYMBOL_EXA + SI_PREFIX_SYMBOL_PETA + SI_PREFIX_SYMBOL_TERA + SI_PREFIX_SYMBOL_GIGA + SI_PREFIX_SYMBOL_MEGA + SI_PREFIX_SYMBOL_KILO + SI_PREFIX_SYMBOL_MILLI + SI_PREFIX_SYMBOL_MICRO + SI_PREFIX_SYMBOL_NANO + SI_PREFIX_SYMBOL_PICO + SI_PREFIX_SYMBOL_FEMTO + @"]?"; // SIプレフィックス記号
-        private const string ANY_UNIT_REGEX         = "(" + UNIT_VOLTAGE + "|" + UNIT_CURRENT + "|" + UNIT_WATTAGE + "|" + UNIT_VAR + "|" + UNIT_VA + "|" + UNIT_DEG + "|" + UNIT_FREQUENCY + "|" + UNIT_PERCENT + ")"; // 全単位
+        private const string ANY_UNIT_REGEX         = "(" + UNIT_VA + "|" + UNIT_VOLTAGE + "|" + UNIT_CURRENT + "|" + UNIT_WATTAGE + "|" + UNIT_VAR + "|" + UNIT_DEG + "|" + UNIT_FREQUENCY + "|" + UNIT_PERCENT + ")"; // 全単位
 
         // 置換置換文字列
         private const string SIGN_REPLACEABLE           = @"(?<SIGN>" + SIGN_REGEX + ")";
@@ -331,10 +331,18 @@ namespace CalibrationClassLibrary
 
         private readonly Dictionary<string,int> SI_PREFIX_SYMBOL_2_EXPONENT_TABLE = new Dictionary<string, int>
         {
+            { SI_PREFIX_SYMBOL_EXA,   EXPONENT_EXA    },
+            { SI_PREFIX_SYMBOL_PETA,  EXPONENT_PETA   },
+            { SI_PREFIX_SYMBOL_TERA,  EXPONENT_TERA   },
+            { SI_PREFIX_SYMBOL_GIGA,  EXPONENT_GIGA   },
+            { SI_PREFIX_SYMBOL_MEGA,  EXPONENT_MEGA   },
             { SI_PREFIX_SYMBOL_KILO,  EXPONENT_KILO   },
             { SI_PREFIX_SYMBOL_NONE,  EXPONENT_NONE   },
             { SI_PREFIX_SYMBOL_MILLI, EXPONENT_MILLI  },
-            { SI_PREFIX_SYMBOL_MICRO, EXPONENT_MICRO  }
+            { SI_PREFIX_SYMBOL_MICRO, EXPONENT_MICRO  },
+            { SI_PREFIX_SYMBOL_NANO,  EXPONENT_NANO   },
+            { SI_PREFIX_SYMBOL_PICO,  EXPONENT_PICO   },
+            { SI_PREFIX_SYMBOL_FEMTO, EXPONENT_FEMTO  }
         };
         private readonly Dictionary<string, cCalibrationPoint.eMeasurementUnit> MEASUREMENT_UNIT_CONVERTER = new Dictionary<string, cCalibrationPoint.eMeasurementUnit>
         {
@@ -607,7 +615,13 @@ namespace CalibrationClassLibrary
         // 数値と指数部から値を生成
         private double pow10(double mantissa, int exponent)
         {
-            return this.pow10(mantissa.ToString(), exponent.ToString());
+            // 仮数が指数表記の文字列になる場合は、その指数を加える
+            string[] mantissaString = mantissa.ToString().Split('E');
+            if (mantissaString.Length > 1)
+            {
+                exponent += int.Parse(mantissaString[1]);
+            }
+            return this.pow10(mantissaString[0], exponent.ToString());
         }
 
         // 数値文字列から値を生成

@@ -186,6 +186,13 @@ namespace CalibrationClassLibrary
             data = parser.ReadFields();
         }
 
+        // 列見出しより短い行は、足りない列を空欄として補う
+        private string[] padCsvLine(string[] data, int length)
+        {
+            if (data.Length >= length) { return data; }
+            return data.Concat(Enumerable.Repeat(string.Empty, length - data.Length)).ToArray();
+        }
+
         private bool searchFormatHeaderOrTerminate(TextFieldParser parser)
         {
             long lineNumber = 0;
@@ -352,6 +359,8 @@ namespace CalibrationClassLibrary
                 return false;
             }
 
+            data = padCsvLine(data, data_sort.Length);
+
             for (int i = 0; i < targetInstrumentAnalyzer.getMaxColumnLength(); i++)
             {
                 for (int j = 0; j < data_sort.Length; j++)
@@ -478,6 +487,7 @@ namespace CalibrationClassLibrary
                 }
                 else　//なにも見つからなかったら読み込み続行
                 {
+                    data = padCsvLine(data, data_sort.Length);
                     if (!referenceInstrumentAnalyzer.checkIgnoredReference(data)) //特定(Ignore)されたデータ列を除去する
                     {
                         for (int i = 0; i < referenceInstrumentAnalyzer.getMaxColumnLength(); i++)
@@ -618,6 +628,7 @@ namespace CalibrationClassLibrary
                 }
                 else
                 {
+                    data = padCsvLine(data, data_sort.Length);
                     calibrationPointAnalyzer.makeCalibrationPoint();
 
                     for (int i = 0; i < calibrationPointAnalyzer.getMaxColumnLength(); i++)
@@ -708,6 +719,8 @@ namespace CalibrationClassLibrary
                 return false;
             }
 
+            data = padCsvLine(data, data_sort.Length);
+
             for (int i = 0; i < data_sort.Length; i++)
             {
                 if (targetInstrumentAnalyzer.isModelColumn(data_sort[i]))
@@ -758,15 +771,28 @@ namespace CalibrationClassLibrary
         {
             TextFieldParser parser = takeCsvFileParser(filePath);
 
-            if (parser == null) { return; }
+            if (parser == null)
+            {
+                writePatternFileErrorLog(-1, HEADER_MISSING_MESSAGE);
+                return;
+            }
 
-            analyzePatternData(parser);
-
-            releaseCsvFileParser(parser);
+            try
+            {
+                analyzePatternData(parser);
+            }
+            catch (MalformedLineException)
+            {
+                writePatternFileErrorLog(parser.ErrorLineNumber, INVALID_PARAMETER_MESSAGE);
+            }
+            finally
+            {
+                releaseCsvFileParser(parser);
+            }
 
             if (errorLogList.Count > 0) { return; }
 
-            backupManager.setBackupListFilePath(filePath.Replace(Path.GetExtension(filePath), BACKUP_FILE_NAME_SUFFIX));
+            backupManager.setBackupListFilePath(Path.ChangeExtension(filePath, null) + BACKUP_FILE_NAME_SUFFIX);
 
             targetInstrumentAnalyzer.setDirectoryPath(Path.GetDirectoryName(filePath));
             targetManager.setInstrument(targetInstrumentAnalyzer.getTargetInstrument());

@@ -185,7 +185,7 @@ namespace CalibrationClassLibrary
         {
             Int32 r = 0;
             String s = String.Empty;
-            System.Text.StringBuilder b = new System.Text.StringBuilder();
+            System.Text.StringBuilder b = new System.Text.StringBuilder(MAX_USB_SERIAL_NUMBER_LENGTH);
 
             r = mTmctl.EncodeSerialNumber(b, MAX_USB_SERIAL_NUMBER_LENGTH, parameter);
             if (TMCTL_NORMAL_RETURN_VALUE != r)
@@ -201,7 +201,7 @@ namespace CalibrationClassLibrary
         {
             Int32 r = 0;
             String s = String.Empty;
-            System.Text.StringBuilder b = new System.Text.StringBuilder();
+            System.Text.StringBuilder b = new System.Text.StringBuilder(MAX_USB_SERIAL_NUMBER_LENGTH);
 
             r = mTmctl.DecodeSerialNumber(b, MAX_USB_SERIAL_NUMBER_LENGTH, serialNumber);
             if (TMCTL_NORMAL_RETURN_VALUE != r)

@@ -637,7 +637,15 @@ namespace CalibrationClassLibrary
             // therefore switched on for VOLTAGE and current output for CURRENT, with the other one
             // switched off.
             returnValue = sendOutputSelectVoltage(0, Convert.ToInt32(function==eFunction.VOLTAGE));
+            if (returnValue != 0)
+            {
+                return returnValue;
+            }
             returnValue = sendOutputSelectCurrent(0, Convert.ToInt32(function== eFunction.CURRENT));
+            if (returnValue != 0)
+            {
+                return returnValue;
+            }
 
             return 0;
         }

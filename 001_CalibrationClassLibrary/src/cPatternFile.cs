@@ -100,7 +100,7 @@ namespace CalibrationClassLibrary
             fileName = System.IO.Path.GetFileName(filePath);
 
             //パスを設定
-            errorFilePath = path.Replace(System.IO.Path.GetExtension(filePath), REPLACE_ERROR_FILE_NAME_SUFFIX);
+            errorFilePath = System.IO.Path.ChangeExtension(path, null) + REPLACE_ERROR_FILE_NAME_SUFFIX;
             //ファイル名だけ翻訳して取る
             errorFileName = System.IO.Path.GetFileName(errorFilePath);
         }

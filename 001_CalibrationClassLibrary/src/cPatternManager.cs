@@ -135,7 +135,7 @@ namespace CalibrationClassLibrary
         //!
         public void clearPatternFileList()
         {
-            patternFileList = null;
+            patternFileList = new cPatternFile[] { };
         }
 
         //

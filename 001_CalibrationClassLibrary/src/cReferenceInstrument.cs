@@ -170,8 +170,9 @@ namespace CalibrationClassLibrary
         public void notifyObserver(int factor)
         {
             // With no observer registered, notifications are dropped without error.
-            if(instrumentObserver != null){
-                instrumentObserver.notify(factor, userNumber);
+            iLibraryObserver observer = instrumentObserver;
+            if(observer != null){
+                observer.notify(factor, userNumber);
             }
         }
 

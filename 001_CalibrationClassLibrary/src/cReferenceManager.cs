@@ -63,7 +63,7 @@ namespace CalibrationClassLibrary
         //!
         public void deleteReferenceInstrument()
         {
-            referenceInstrument = null;
+            referenceInstrument = new cReferenceInstrument[] { };
         }
     }
 }

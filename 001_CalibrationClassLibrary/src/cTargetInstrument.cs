@@ -330,8 +330,9 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
     {
         // With no observer set, the notice is simply dropped, so synchronous callers need not
         // register anything.
-        if (instrumentObserver != null)
-            instrumentObserver.notify(factor, userNumber);
+        iLibraryObserver observer = instrumentObserver;
+        if (observer != null)
+            observer.notify(factor, userNumber);
     }
 
     /// <summary>

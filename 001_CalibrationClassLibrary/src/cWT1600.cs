@@ -339,6 +339,7 @@ namespace CalibrationClassLibrary
 
         protected virtual eElementType getElementCurrentType(int element)
         {
+            if (element < MIN_ELEMENT_NO || element > MAX_ELEMENT_NO) return eElementType._Blank;
             string model = this.getDefinedModel();
             return this.ELEMENT_TYPE_CONVERTER[model][element];
         }

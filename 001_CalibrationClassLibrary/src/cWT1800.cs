@@ -56,8 +56,8 @@ namespace CalibrationClassLibrary
         const string DATA_FORMAT_TYPE_ASCII = "ASC";
         const int DATA_INDEX = 1;
         const int DATA_RESOLUTION = 5;
-        const int MAX_ELEMENT_NO = 6;
-        const int MIN_ELEMENT_NO = 1;
+        protected const int MAX_ELEMENT_NO = 6;
+        protected const int MIN_ELEMENT_NO = 1;
 
         const int CONDITION_REGISTER_UPD = 1;
 
@@ -404,6 +404,10 @@ namespace CalibrationClassLibrary
 
         protected virtual eElementType getElementCurrentType(int element)
         {
+            if (element < MIN_ELEMENT_NO || element > MAX_ELEMENT_NO)
+            {
+                return eElementType._Blank;
+            }
             string model = getDefinedModel();
 
             return this.ELEMENT_TYPE_CONVERTER[model][element];

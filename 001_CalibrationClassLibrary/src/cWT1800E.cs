@@ -84,6 +84,9 @@ namespace CalibrationClassLibrary {
         }
 
         protected override cWT1800.eElementType getElementCurrentType(int element) {
+            if (element < MIN_ELEMENT_NO || element > MAX_ELEMENT_NO) {
+                return eElementType._Blank;
+            }
             string d = this.getDefinedModel();
             return ELEMENT_TYPE_CONVERTER[d][element];
         }

@@ -193,6 +193,7 @@ namespace CalibrationClassLibrary
 			ret = recvIdentify(ref vendor, ref model, ref sn);
 			if (ret != (int)NO_ERROR) { return ret; }
 
+			setConnectedVendor(vendor);
 			setConnectedModel(model);
 			if (!isSettableConnectedSerialNumber()) { setConnectedSerialNumber(sn); }
 			if (getDefinedModel() != model) { return -35; }

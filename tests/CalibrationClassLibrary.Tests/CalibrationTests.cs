@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using CalibrationClassLibrary;
 using Xunit;
 
@@ -129,6 +130,49 @@ namespace CalibrationClassLibrary.Tests
             bench.Manager.shutdown();
         }
 
+        /// <summary>Keeps the return value that each COMPLETE notice comes with, until there are two.</summary>
+        private sealed class ReturnValues : iLibraryObserver
+        {
+            internal cCalibrationManager Calibration;
+            internal readonly System.Collections.Generic.List<int> Seen = new System.Collections.Generic.List<int>();
+            internal readonly TaskCompletionSource Both = new TaskCompletionSource();
+
+            public void notify(int factor, uint n)
+            {
+                lock (Seen)
+                {
+                    if (factor == (int)cCalibrationManager.eNoticeFactor.COMPLETE)
+                    {
+                        Seen.Add(Calibration.getCalibrationReturnValue());
+                    }
+                    if (Seen.Count == 2)
+                    {
+                        Both.TrySetResult();
+                    }
+                }
+            }
+        }
+
+        /// <summary>The pool starts a thread for each run at once, so the two runs overlap as they do beside the program's window thread.</summary>
+        [Fact]
+        public async Task ASecondRunWhileThePointIsSettingUpIsRefused()
+        {
+            Bench bench = new Bench();
+            cCalibrationManager calibration = ready(bench, "AC_WT310E_LS3300.csv", cInstrument.eRemoteInterface.USBTMC, "C2QD00001");
+            ReturnValues returns = new ReturnValues { Calibration = calibration };
+            calibration.setObserver(returns, 0);
+            calibration.setSelectedCalibrationPointIndex(0);
+            System.Threading.ThreadPool.SetMinThreads(8, 8);
+
+            Assert.Equal(cLibraryManager.NO_ERROR, calibration.runCalibration());
+            Assert.Equal(cLibraryManager.NO_ERROR, calibration.runCalibration());
+
+            await returns.Both.Task.WaitAsync(TimeSpan.FromSeconds(30));
+            Assert.Equal(new[] { cLibraryManager.ALREADY_EXECUTION, cLibraryManager.NO_ERROR }, returns.Seen);
+            Assert.Equal(cCalibrationManager.eResult.GOOD, calibration.getResult(0));
+            bench.Manager.shutdown();
+        }
+
         /// <summary>Starts the first point on a target the library doesn't know, and waits until it pauses for the typed value.</summary>
         private static cCalibrationManager pausedForATypedValue(Bench bench, out Observer notices)
         {
@@ -181,11 +225,13 @@ namespace CalibrationClassLibrary.Tests
             bench.Manager.shutdown();
         }
 
+        /// <summary>The voltage point's row is shorter than its header, as a spreadsheet may save it.</summary>
         [Fact]
         public void SavesTheResultFileWithTheSectionsSerialsValuesAndResults()
         {
             Bench bench = new Bench();
-            cCalibrationManager calibration = ready(bench, "AC_WT310E_LS3300.csv", cInstrument.eRemoteInterface.USBTMC, "C2QD00002");
+            cCalibrationManager calibration = ready(bench, "AC_WT310E_LS3300.csv", cInstrument.eRemoteInterface.USBTMC, "C2QD00002",
+                t => t.Replace("0.1%,0.1%,,,,,,,,,\nAC,A", "0.1%,0.1%\nAC,A"));
             runAll(calibration);
             cResultManager result = bench.Manager.getResultManager();
             result.confirmTimeStamp();
