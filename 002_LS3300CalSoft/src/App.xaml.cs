@@ -42,6 +42,7 @@ namespace LS3300CalSoft
                 // owned.
                 _mutex = null;
                 Shutdown();
+                return;
             }
             base.OnStartup(e);
         }

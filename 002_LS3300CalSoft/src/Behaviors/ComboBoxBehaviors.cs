@@ -28,7 +28,7 @@ namespace LS3300CalSoft.Behaviors
 				return;
 			}
 
-			combo.Loaded += (s, e) =>
+			RoutedEventHandler apply = (s, e) =>
 			{
 				var textBox = combo.FindChild(typeof(TextBox), "PART_EditableTextBox");
 				if (textBox == null)
@@ -38,6 +38,13 @@ namespace LS3300CalSoft.Behaviors
 
 				textBox.SetValue(InputMethod.IsInputMethodEnabledProperty, args.NewValue);
 			};
+			// 読み込み後に変わった値はその場で反映する
+			if (combo.IsLoaded)
+			{
+				apply(combo, null);
+				return;
+			}
+			combo.Loaded += apply;
 		}
 	}
 

@@ -1170,6 +1170,7 @@ namespace LS3300CalSoft.ViewModel
             set
             {
                 this.autoCheck = value;
+                RaisePropertyChanged("AutoCheck");
             }
         }
         // 自動校正有効プロパティのenableチェック制御
@@ -1469,6 +1470,10 @@ namespace LS3300CalSoft.ViewModel
             if (CurrentRow<0)
             {
                 CurrentRow = CurrentRowBackup;
+            }
+            else
+            {
+                CurrentRowBackup = CurrentRow;
             }
         }
 

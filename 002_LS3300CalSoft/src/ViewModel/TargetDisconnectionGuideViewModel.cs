@@ -448,7 +448,7 @@ namespace LS3300CalSoft.ViewModel {
             saveFileDialog.InitialDirectory = result.getDefaultResultFilePath();
             saveFileDialog.DefaultExt = "CSV";
             saveFileDialog.DereferenceLinks = false;
-            saveFileDialog.Filter = "CSV Files(*.CSV)|";
+            saveFileDialog.Filter = "CSV Files(*.CSV)|*.CSV";
             saveFileDialog.FilterIndex = 1;
             saveFileDialog.RestoreDirectory = true;       // Restore Current Directory
 
