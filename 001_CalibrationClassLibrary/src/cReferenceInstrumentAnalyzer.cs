@@ -54,11 +54,11 @@ namespace CalibrationClassLibrary
         /// </summary>
         private readonly Dictionary<eColumn, string> COLUMN_CONVERTER = new Dictionary<eColumn, string>()
         {
-            {eColumn.MODEL,"Model" },                                                               //0:機種名
-            {eColumn.FUNCTION,"Function" },                                                         //1:機能(信号列)
-            {eColumn.SERIAL_NUMBER,"SerialNumber" },                                                //2:シリアル番号(IGNOREの場合は,同一機種のReference Instrumentのシリアル番号等が一致しない場合でもエラ〜にならない)
-            {eColumn.REMOTE_INTER_FACE,"RemoteInterface" },                                         //3:リモートインタフェース
-            {eColumn.ADDRESS,"Address" }                                                            //4:リモートインタフェース上のアドレス
+            {eColumn.MODEL,COLUMN_MODEL },                                                          //0:機種名
+            {eColumn.FUNCTION,COLUMN_FUNCTION },                                                    //1:機能(信号列)
+            {eColumn.SERIAL_NUMBER,COLUMN_SERIAL_NUMBER },                                          //2:シリアル番号(IGNOREの場合は,同一機種のReference Instrumentのシリアル番号等が一致しない場合でもエラ〜にならない)
+            {eColumn.REMOTE_INTER_FACE,COLUMN_REMOTE_INTER_FACE },                                  //3:リモートインタフェース
+            {eColumn.ADDRESS,COLUMN_ADDRESS }                                                       //4:リモートインタフェース上のアドレス
         };
 
         private const int MAX_AC_REFERENCE_COUNT = 1;                                               //ACリファレンス機器の最大数

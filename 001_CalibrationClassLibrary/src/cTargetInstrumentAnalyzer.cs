@@ -58,14 +58,14 @@ namespace CalibrationClassLibrary
         /// </summary>
         private readonly Dictionary<eColumn, string> COLUMN_CONVERTER = new Dictionary<eColumn, string>()
         {
-            {eColumn.MODEL,"Model" },                                                                   //0:機種名
-            {eColumn.OPTION,"Option" },                                                                 //1:オプション
-            {eColumn.CONTENTS,"Contents" },                                                             //2:試験見出し名称
-            {eColumn.RATE,"Rate" },                                                                     //3:サンプリングレート
-            {eColumn.COUNT,"Count" },                                                                   //4:サンプリング回数
-            {eColumn.IMAGE_FILE_PATH,"ImagePath" },                                                     //5:画像ファイルパス
-            {eColumn.SERIAL_NUMBER,"SerialNumber" },                                                    //6:シリアル番号
-            {eColumn.DATE,"Date" }                                                                      //7:校正日
+            {eColumn.MODEL,COLUMN_MODEL },                                                              //0:機種名
+            {eColumn.OPTION,COLUMN_OPTION },                                                            //1:オプション
+            {eColumn.CONTENTS,COLUMN_CONTENTS },                                                        //2:試験見出し名称
+            {eColumn.RATE,COLUMN_RATE },                                                                //3:サンプリングレート
+            {eColumn.COUNT,COLUMN_COUNT },                                                              //4:サンプリング回数
+            {eColumn.IMAGE_FILE_PATH,COLUMN_IMAGE_FILE_PATH },                                          //5:画像ファイルパス
+            {eColumn.SERIAL_NUMBER,COLUMN_SERIAL_NUMBER },                                              //6:シリアル番号
+            {eColumn.DATE,COLUMN_DATE }                                                                 //7:校正日
         };
 
         /// <summary>

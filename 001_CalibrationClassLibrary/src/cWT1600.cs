@@ -477,7 +477,7 @@ namespace CalibrationClassLibrary
         {
             int errorCode = 0;
 
-            errorCode = sendCrestFactor(3);                                 if (errorCode != 0) return errorCode;
+            errorCode = sendCrestFactor(DEFAULT_CREST_FACTOR_VALUE);                                 if (errorCode != 0) return errorCode;
             errorCode = sendStatusFilter(0, "FALL");                        if (errorCode != 0) return errorCode;
 
             return 0;

@@ -782,7 +782,7 @@ namespace CalibrationClassLibrary
         {
             int errorCode = cInstrument.NO_ERROR;
 
-            errorCode = sendCrestFactor(3);
+            errorCode = sendCrestFactor(DEFAULT_CREST_FACTOR_VALUE);
 
             if (errorCode != cInstrument.NO_ERROR)
             {

@@ -18,45 +18,45 @@ namespace CalibrationClassLibrary
 
         private readonly Dictionary<string, string> MODEL_CONVERTER = new Dictionary<string, string>
         {
-            { "760401", "WT210" },
-            { "760502", "WT230" },
-            { "760503", "WT230" },
+            { MODEL_760401, MODEL_WT210 },
+            { MODEL_760502, MODEL_WT230 },
+            { MODEL_760503, MODEL_WT230 },
         };
 
         private readonly Dictionary<string, bool> MODEL_2_UNIT1_DEFINED_TABLE = new Dictionary<string, bool>
         {
-            {   "760401",  true },
-            {   "760502",  true },
-            {   "760503",  true },
-            {   "WT210" ,  true },
-            {   "WT230" ,  true },
+            {   MODEL_760401,  true },
+            {   MODEL_760502,  true },
+            {   MODEL_760503,  true },
+            {   MODEL_WT210,   true },
+            {   MODEL_WT230,   true },
         };
 
         private readonly Dictionary<string, bool> MODEL_2_UNIT2_DEFINED_TABLE = new Dictionary<string, bool>
         {
-            {   "760401", false },
-            {   "760502", false },
-            {   "760503",  true },
-            {   "WT210" , false },
-            {   "WT230" ,  true },
+            {   MODEL_760401, false },
+            {   MODEL_760502, false },
+            {   MODEL_760503,  true },
+            {   MODEL_WT210,  false },
+            {   MODEL_WT230,   true },
         };
 
         private readonly Dictionary<string, bool> MODEL_2_UNIT3_DEFINED_TABLE = new Dictionary<string, bool>
         {
-            {   "760401", false },
-            {   "760502",  true },
-            {   "760503",  true },
-            {   "WT210" , false },
-            {   "WT230" ,  true },
+            {   MODEL_760401, false },
+            {   MODEL_760502,  true },
+            {   MODEL_760503,  true },
+            {   MODEL_WT210,  false },
+            {   MODEL_WT230,   true },
         };
 
         private readonly Dictionary<string, bool> MODEL_2_SIGMA_DEFINED_TABLE = new Dictionary<string, bool>
         {
-            {   "760401", false },
-            {   "760502",  true },
-            {   "760503",  true },
-            {   "WT210" , false },
-            {   "WT230" ,  true },
+            {   MODEL_760401, false },
+            {   MODEL_760502,  true },
+            {   MODEL_760503,  true },
+            {   MODEL_WT210,  false },
+            {   MODEL_WT230,   true },
         };
 
         private readonly double[] DEFINED_SAMPLING_RATE_TABLE =
@@ -167,7 +167,7 @@ namespace CalibrationClassLibrary
             if (status != STATUS_SUCCESS) { return status; }
 
             // Crest Factor
-            status = sendCrestFactor(3);
+            status = sendCrestFactor(DEFAULT_CREST_FACTOR_VALUE);
             if (status != STATUS_SUCCESS) { return status; }
 
             return STATUS_SUCCESS;

@@ -776,7 +776,7 @@ namespace CalibrationClassLibrary
             int status = STATUS_SUCCESS;
 
             // Crest Factor
-            status = sendCrestFactor(3);
+            status = sendCrestFactor(DEFAULT_CREST_FACTOR_VALUE);
             if (status != STATUS_SUCCESS) { return status; }
 
             // Filter

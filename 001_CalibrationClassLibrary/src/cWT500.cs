@@ -706,7 +706,7 @@ namespace CalibrationClassLibrary
         private int initializeEtcetera()
         {
             int ret = 0;
-            ret = sendCrestFactor(3);
+            ret = sendCrestFactor(DEFAULT_CREST_FACTOR_VALUE);
             if (ret != 0)
             {
                 return ret;
