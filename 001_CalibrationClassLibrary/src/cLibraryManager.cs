@@ -202,12 +202,12 @@ namespace CalibrationClassLibrary
             string document_directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
             //ここからさらに1階層掘り下げたのがマスター・バックアップ・リザルトフォルダ
-            string al_dir = Path.Combine(document_directory, HOME_DIRECTORY);
+            string home_dir = Path.Combine(document_directory, HOME_DIRECTORY);
             // If Documents is D:\Docs, these are D:\Docs\Calibrate\Master,
             // D:\Docs\Calibrate\Backup and D:\Docs\Calibrate\Result.
-            string cm_dir = Path.Combine(al_dir, SUB_DIRECTORY_MASTER);
-            string mc_dir = Path.Combine(al_dir, SUB_DIRECTORY_BACKUP);
-            string rt_dir = Path.Combine(al_dir, SUB_DIRECTORY_RESULT);
+            string master_dir = Path.Combine(home_dir, SUB_DIRECTORY_MASTER);
+            string backup_dir = Path.Combine(home_dir, SUB_DIRECTORY_BACKUP);
+            string result_dir = Path.Combine(home_dir, SUB_DIRECTORY_RESULT);
 
             //アプリケーションフォルダ
             string app_dir = Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase, APPLICATION_SUB_DIRECTORY_IMAGE);
@@ -216,10 +216,10 @@ namespace CalibrationClassLibrary
             string[] directorys =
             {
                 document_directory,
-                al_dir,
-                cm_dir,
-                mc_dir,
-                rt_dir,
+                home_dir,
+                master_dir,
+                backup_dir,
+                result_dir,
             };
 
             //ディレクトリたちの有無を問い、無ければ作る
@@ -239,11 +239,11 @@ namespace CalibrationClassLibrary
             cTargetInstrument.setImageDirectoryPath(app_dir);
 
             //バックアップファイル・リザルトファイルを入れるディレクトリのパス設定
-            backupManager.setDirectoryPath(mc_dir);
-            resultManager.setDirectoryPath(rt_dir);
+            backupManager.setDirectoryPath(backup_dir);
+            resultManager.setDirectoryPath(result_dir);
 
             //マスターファイルを探す接地パスを設定
-            filePathListMaker.setDirectoryPath(cm_dir);
+            filePathListMaker.setDirectoryPath(master_dir);
         }
 
         //

@@ -138,15 +138,15 @@ namespace CalibrationClassLibrary
         {
             int status = STATUS_SUCCESS;
 
-            string tempany = string.Empty;
+            string convertedModel = string.Empty;
             string tempModel = string.Empty;
 
             status = base.recvIdentify(ref vendor, ref tempModel, ref serialNumber);
             if (status != STATUS_SUCCESS) { return status; }
 
-            if (MODEL_CONVERTER.TryGetValue(tempModel, out tempany))
+            if (MODEL_CONVERTER.TryGetValue(tempModel, out convertedModel))
             {
-                model = tempany;
+                model = convertedModel;
             }
             else
             {
