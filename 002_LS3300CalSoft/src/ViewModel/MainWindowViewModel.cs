@@ -540,17 +540,17 @@ namespace LS3300CalSoft.ViewModel
                 //  文字サイズの反映
                 FontSize = vm.FontSizeSelect;
                 //  判定値の表示・非表示を反映
-                vmb.CalibrationVisibilityTolerance = ((bool)vm.CheckTolerance) ? Visibility.Visible : Visibility.Collapsed;
+                vmb.CalibrationVisibilityTolerance = vm.CheckTolerance ? Visibility.Visible : Visibility.Collapsed;
                 //  ERROR値の反映
-                CalibrationErrorValueView = (bool)vm.CheckErrorValueView;
+                CalibrationErrorValueView = vm.CheckErrorValueView;
                 //  スペック比・誤差値の表示・非表示を反映
-                vmb.CalibrationVisibilityPercentOfSpec = ((bool)vm.CheckSpecorAbs) ? Visibility.Visible : Visibility.Collapsed;
-                vmb.CalibrationVisibilityErrorValue = ((bool)vm.CheckSpecorAbs) ? Visibility.Collapsed : Visibility.Visible;
+                vmb.CalibrationVisibilityPercentOfSpec = vm.CheckSpecorAbs ? Visibility.Visible : Visibility.Collapsed;
+                vmb.CalibrationVisibilityErrorValue = vm.CheckSpecorAbs ? Visibility.Collapsed : Visibility.Visible;
                 //  評価結果の表示・不表示を反映
-                vmb.CalibrationVisibilityJudge = ((bool)vm.CheckJudge) ? Visibility.Visible : Visibility.Collapsed;
-                vmb.CalibrationErrorStop = (bool)vm.CheckErrorStop;
+                vmb.CalibrationVisibilityJudge = vm.CheckJudge ? Visibility.Visible : Visibility.Collapsed;
+                vmb.CalibrationErrorStop = vm.CheckErrorStop;
                 vmb.CalibrationErrorThreshold = vm.ErrorThreshold;
-                if(!(bool)vm.CheckFileNameConfirmationDialogUnshown)
+                if(!vm.CheckFileNameConfirmationDialogUnshown)
                 {
                     FileNameConfirmationDialogShowMode = eFileNameConfirmationDialogShowMode.ShownEveryTime;
                 }
