@@ -925,13 +925,13 @@ namespace LS3300CalSoft.ViewModel
         // ガイド画像番号表示制御
         private void DisplayGuide()
         {
-            mainViewModel.GoToSubPage(0);
+            mainViewModel.GoToSubPage((int)MainWindowViewModel.eSubPageNumber.SubPage_BothInstrumentConnectionGuide);
         }
 
         // 手動校正レンジガイド番号表示制御
         private void DisplayRangeGuide()
         {
-            mainViewModel.GoToSubPage(1);
+            mainViewModel.GoToSubPage((int)MainWindowViewModel.eSubPageNumber.SubPage_TargetManualSettingGuide);
         }
 
         // 校正表の初期化

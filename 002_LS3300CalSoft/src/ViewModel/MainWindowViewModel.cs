@@ -86,7 +86,7 @@ namespace LS3300CalSoft.ViewModel
             setStartUpOptions();
 
             // 初期画面設定
-            JumpPage(0);
+            JumpPage((int)ePageNumber.Page_PatternSelector);
         }
 
         /// <summary>
@@ -256,7 +256,7 @@ namespace LS3300CalSoft.ViewModel
             UpdateEnabled = ((ePageNumber)pageNo != ePageNumber.Page_PatternSelector) ? false : true;
 
             PageNo = pageNo;
-            SubPageNo = -1;
+            SubPageNo = (int)eSubPageNumber.SubPage_Undefine;
             CurrentStepViewModel = getViewModelBase(pageNo);            // ページビューモデルの生成
         }
 
@@ -281,7 +281,7 @@ namespace LS3300CalSoft.ViewModel
         /// </summary>
         private void returnFromSubPageNo()
         {
-            SubPageNo = -1;
+            SubPageNo = (int)eSubPageNumber.SubPage_Undefine;
             CurrentStepViewModel = getViewModelBase(PageNo);            // ページビューモデルの生成
         }
 
