@@ -82,11 +82,9 @@ namespace CalibrationClassLibrary
 
 		public int readBackupCommandFile()
 		{
-			cTargetInstrument targetInstrument = targetManager.getTargetInstrument();
-
 			if (!fileAnalyzer.readTextDataList(backupListFilePath, ref mCommandList))
 			{
-				return (int)NOT_FOUND_FILE;
+				return NOT_FOUND_FILE;
 			}
 
 			return NO_ERROR;
@@ -146,11 +144,9 @@ namespace CalibrationClassLibrary
 		private string backupFilePath = string.Empty;
 		public int readBackupFile()
 		{
-			cTargetInstrument targetInstrument = targetManager.getTargetInstrument();
-
 			if (!fileAnalyzer.readTextDataList(backupFilePath, ref mCommandList))
 			{
-				return (int)NOT_FOUND_FILE;
+				return NOT_FOUND_FILE;
 			}
 
 			return NO_ERROR;
@@ -228,7 +224,7 @@ namespace CalibrationClassLibrary
 		{
 			if (targetInstrument.send(command) != NO_ERROR)
 			{
-				return (int)COMMAND_ERROR;
+				return COMMAND_ERROR;
 			}
 			if (isAborted)
 			{
@@ -239,7 +235,7 @@ namespace CalibrationClassLibrary
 			{
 				if (targetInstrument.receive(ref response) != NO_ERROR)
 				{
-					return (int)COMMAND_ERROR;
+					return COMMAND_ERROR;
 				}
 				if (isAborted)
 				{

@@ -175,7 +175,7 @@ namespace CalibrationClassLibrary
         private void readCsvLine(TextFieldParser parser, ref string[] data, ref long lineNumber, ref bool isEndOfData)
         {
             isEndOfData = parser.EndOfData;
-            lineNumber = (long)parser.LineNumber;
+            lineNumber = parser.LineNumber;
 
             if (parser.EndOfData)
             {

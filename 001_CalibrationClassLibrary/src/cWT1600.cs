@@ -396,7 +396,7 @@ namespace CalibrationClassLibrary
         {
             int errorCode = 0;
 
-            if (!this.isOpened()) return (int)cInstrument.NOT_OPENED;
+            if (!this.isOpened()) return cInstrument.NOT_OPENED;
 
             errorCode = initializeCommand();                    if (errorCode != 0) return errorCode;
             errorCode = initializeIntegrate();                  if (errorCode != 0) return errorCode;
@@ -519,7 +519,7 @@ namespace CalibrationClassLibrary
             }
             else
             {
-                return (int)cInstrument.NOT_SUPPORTED;
+                return cInstrument.NOT_SUPPORTED;
             }
 
             errorCode = sendNumericNormalItem(DATA_INDEX, element, ITEM_FUNCTION_CONVERTER[type]);              if (errorCode != 0) return errorCode;
@@ -532,7 +532,7 @@ namespace CalibrationClassLibrary
             return 0;
         }
 
-        internal override int selectMeasurementSigma(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item) { return (int)cInstrument.NOT_SUPPORTED; }
+        internal override int selectMeasurementSigma(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item) { return cInstrument.NOT_SUPPORTED; }
 
         private int sendNumericNormalItem(int index, string element, string function)
         { return send(":NUM:NORM:ITEM" + index.ToString() + " " + function + "," + element); }

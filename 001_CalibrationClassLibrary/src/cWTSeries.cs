@@ -135,7 +135,7 @@ namespace CalibrationClassLibrary
 
 			#region 基底クラスの処理を呼ぶ
 			ret = base.searchUsbInstrument();
-			if (ret != (int)NO_ERROR) { return ret; }
+			if (ret != NO_ERROR) { return ret; }
 			#endregion
 
 			List<string> list = new List<string>();
@@ -149,7 +149,7 @@ namespace CalibrationClassLibrary
 			serialNumberArray = list.ToArray();
 			list.Clear();
 
-			return (int)NO_ERROR;
+			return NO_ERROR;
 		}
 		/// <summary>
 		/// 機器情報の数を返す
@@ -180,9 +180,9 @@ namespace CalibrationClassLibrary
 		/// <returns>実行結果（0:正常終了 他：異常終了）</returns>
 		public override int open()
 		{
-			int ret = (int)NO_ERROR;
+			int ret = NO_ERROR;
 			ret = base.open();
-			if (ret != (int)NO_ERROR) { return ret; }
+			if (ret != NO_ERROR) { return ret; }
 
 			#region User's code（プロジェクト実行開始する前に必要な機材接続チェック等を行う）
 
@@ -191,7 +191,7 @@ namespace CalibrationClassLibrary
 			string sn = string.Empty;
 			string option = string.Empty;
 			ret = recvIdentify(ref vendor, ref model, ref sn);
-			if (ret != (int)NO_ERROR) { return ret; }
+			if (ret != NO_ERROR) { return ret; }
 
 			setConnectedVendor(vendor);
 			setConnectedModel(model);
@@ -201,13 +201,13 @@ namespace CalibrationClassLibrary
 			// オプション情報の存在を確認
 			ret = recvOption(ref option);
 			setConnectedOption(option);
-			if (ret != (int)NO_ERROR) { return ret; }
+			if (ret != NO_ERROR) { return ret; }
 
 			if (option.IndexOf(getDefinedOption()) < 0) { return -36; }
 
 			#endregion
 
-			return (int)NO_ERROR;
+			return NO_ERROR;
 		}
 
 		/// <summary>
@@ -217,9 +217,9 @@ namespace CalibrationClassLibrary
 		/// <returns>実行結果（0:正常終了 他：異常終了）</returns>
 		public override int close()
 		{
-			int ret = (int)NO_ERROR;
+			int ret = NO_ERROR;
 			ret = base.close();
-			if (ret != (int)NO_ERROR) { return ret; }
+			if (ret != NO_ERROR) { return ret; }
 
 			#region User's code（プロジェクト停止する前に必要な接続解除チェック等を行う）
 
@@ -230,16 +230,16 @@ namespace CalibrationClassLibrary
 
 			#endregion
 
-			return (int)NO_ERROR;
+			return NO_ERROR;
 		}
 
 		internal override int send(string message)
 		{
-			int ret = (int)NO_ERROR;
+			int ret = NO_ERROR;
 			string tmpVendor = string.Empty;
 
 			ret = base.send(message);
-			if (ret != (int)NO_ERROR) { return ret; }
+			if (ret != NO_ERROR) { return ret; }
 
 			#region User's code
 
@@ -247,7 +247,7 @@ namespace CalibrationClassLibrary
 			if (message.IndexOf("?") >= 0) { return 0; }
 
 			ret = recvIdentify(ref tmpVendor);
-			if (ret != (int)NO_ERROR) { return ret; }
+			if (ret != NO_ERROR) { return ret; }
 
 			return 0;
 
