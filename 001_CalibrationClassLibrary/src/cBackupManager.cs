@@ -93,12 +93,12 @@ namespace CalibrationClassLibrary
 		public string getConnectedSerialNumberForFileName()
 		{
 			cTargetInstrument target = targetManager.getTargetInstrument();
-			string avoidStr = target.getConnectedSerialNumber();
+			string serialNumber = target.getConnectedSerialNumber();
 
 			foreach (char c in Path.GetInvalidFileNameChars())
-				avoidStr = avoidStr.Replace(c.ToString(), string.Empty);
+				serialNumber = serialNumber.Replace(c.ToString(), string.Empty);
 
-			return avoidStr;
+			return serialNumber;
 		}
 		public bool isUnavailableFileNameInConnectedSerialNumber()
 		{

@@ -228,12 +228,12 @@ namespace CalibrationClassLibrary
 		public string getConnectedSerialNumberForFileName()
 		{
 			cTargetInstrument target = targetManager.getTargetInstrument();
-			string avoidStr = target.getConnectedSerialNumber();
+			string serialNumber = target.getConnectedSerialNumber();
 
 			foreach (char c in Path.GetInvalidFileNameChars())
-				avoidStr = avoidStr.Replace(c.ToString(), string.Empty);
+				serialNumber = serialNumber.Replace(c.ToString(), string.Empty);
 
-			return avoidStr;
+			return serialNumber;
 		}
 		/// <summary>
 		/// ファイル名に不正な文字が含まれているかを返す
