@@ -865,7 +865,7 @@ namespace LS3300CalSoft.ViewModel
         // 校正結果判定有無確認
         private bool isCalibrateCheckJudgeView()
         {
-            if ((byte)CalibrationVisibilityJudge != 0)
+            if (CalibrationVisibilityJudge != Visibility.Visible)
             {
                 return false;
             }

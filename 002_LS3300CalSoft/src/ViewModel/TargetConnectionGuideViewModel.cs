@@ -904,7 +904,7 @@ namespace LS3300CalSoft.ViewModel
                     }
                     else
                     {
-                        if (this.TargetInterfaceParameter == this.getValue((int)0, this.menuRemoteInterface))
+                        if (this.TargetInterfaceParameter == this.getValue((int)cTargetInstrument.eRemoteInterface.NONE, this.menuRemoteInterface))
                         {
                             CanConfirmExecuteFlag = false;
                             RemoteParameterFocusble = false;
