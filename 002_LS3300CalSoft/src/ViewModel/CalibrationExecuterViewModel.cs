@@ -498,10 +498,10 @@ namespace LS3300CalSoft.ViewModel
                         // 校正状態変更通知
                         case eViewModelEvent.ChangeState:
                             // 校正状態取得
-                            String backborewState = getCalibrateStatusString(this.information.getCalibrationState());
-                            if(backborewState != null && backborewState != "")
+                            String viewstate = getCalibrateStatusString(this.information.getCalibrationState());
+                            if(viewstate != null && viewstate != "")
                             {
-                                this.setReportMessage(backborewState, false);
+                                this.setReportMessage(viewstate, false);
                             }
                             break;
                         default:
