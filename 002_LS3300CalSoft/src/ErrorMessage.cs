@@ -3,6 +3,7 @@
  * as text or in an error dialog. Show puts a fixed title prefix before the message, while
  * GetErrorString returns the bare message and never throws.
  */
+using CalibrationClassLibrary;
 using System.Collections.Generic;
 using System.Windows;
 
@@ -36,26 +37,26 @@ namespace LS3300CalSoft
         /// message.
         /// </summary>
         static readonly Dictionary<int, string> table = new Dictionary<int, string>(){
-            {0,LS3300CalSoft.Properties.Resources.ErrorMessageOfNoError},
-            {-2,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotOpend},
-            {-4,LS3300CalSoft.Properties.Resources.ErrorMessageOfCantOpen},
-            {-6,LS3300CalSoft.Properties.Resources.ErrorMessageOfAlredyOpend},
-            {-8,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotFound},
-            {-10,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotEnough},
-            {-12,LS3300CalSoft.Properties.Resources.ErrorMessageOfComunicationError},
-            {-13,LS3300CalSoft.Properties.Resources.ErrorMessageOfTimeout},
-            {-14,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotSupported},
-            {-15,LS3300CalSoft.Properties.Resources.ErrorMessageOfInternalError},
-            {-16,LS3300CalSoft.Properties.Resources.ErrorMessageOfTmctlError},
-            {-17,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotRegex},
-            {-35,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotMatchedInstrument},
-            {-36,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotMatchedOption},
-            {-50,LS3300CalSoft.Properties.Resources.ErrorMessageOfFileError+LS3300CalSoft.Properties.Resources.ResultMessageOfReadErrorLog},
-            {-19,LS3300CalSoft.Properties.Resources.ErrorMessageOfAbortProcessing},
-            {-1063,LS3300CalSoft.Properties.Resources.ErrorMessageOfVoltageTripped},
-            {-1064,LS3300CalSoft.Properties.Resources.ErrorMessageOfCurrentTripped},
-            {-1155,LS3300CalSoft.Properties.Resources.ErrorMessageOfStructureError},
-            {-603,LS3300CalSoft.Properties.Resources.ErrorMessageOfCommandError},
+            {cLibraryManager.NO_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfNoError},
+            {cLibraryManager.NOT_OPENED,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotOpend},
+            {cLibraryManager.CANT_OPEN,LS3300CalSoft.Properties.Resources.ErrorMessageOfCantOpen},
+            {cLibraryManager.ALREADY_OPENED,LS3300CalSoft.Properties.Resources.ErrorMessageOfAlredyOpend},
+            {cLibraryManager.NOT_FOUND,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotFound},
+            {cLibraryManager.NOT_ENOUGH,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotEnough},
+            {cLibraryManager.COMMUNICATION_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfComunicationError},
+            {cLibraryManager.TIMEOUT_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfTimeout},
+            {cLibraryManager.NOT_SUPPORTED,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotSupported},
+            {cLibraryManager.INTERNAL_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfInternalError},
+            {cLibraryManager.TMCTL_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfTmctlError},
+            {cLibraryManager.NOT_REGEX,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotRegex},
+            {cLibraryManager.NOT_MATCHED_INSTRUMENT,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotMatchedInstrument},
+            {cLibraryManager.NOT_MATCHED_OPTION,LS3300CalSoft.Properties.Resources.ErrorMessageOfNotMatchedOption},
+            {cLibraryManager.PATTERN_FILE_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfFileError+LS3300CalSoft.Properties.Resources.ResultMessageOfReadErrorLog},
+            {cLibraryManager.ABORT_PROCESSING,LS3300CalSoft.Properties.Resources.ErrorMessageOfAbortProcessing},
+            {cLibraryManager.VOLTAGE_TRIPPED,LS3300CalSoft.Properties.Resources.ErrorMessageOfVoltageTripped},
+            {cLibraryManager.CURRENT_TRIPPED,LS3300CalSoft.Properties.Resources.ErrorMessageOfCurrentTripped},
+            {cLibraryManager.NOT_CORRECTED_CONFIG,LS3300CalSoft.Properties.Resources.ErrorMessageOfStructureError},
+            {cLibraryManager.COMMAND_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfCommandError},
         };
     }
 }

@@ -455,7 +455,7 @@ namespace LS3300CalSoft.ViewModel
                             if (returncode != cLibraryManager.NO_ERROR)
                             {
                                 // 結果入力中の中断要求はエラー表示なし
-                                if (returncode != -19)
+                                if (returncode != cLibraryManager.ABORT_PROCESSING)
                                 {
                                     this.setReportMessage(LS3300CalSoft.Properties.Resources.ErrorMessageOfCalibrationFounded, false);
                                     this.setReportMessage(ErrorMessage.GetErrorString(returncode), true);
@@ -463,8 +463,8 @@ namespace LS3300CalSoft.ViewModel
                                 // 続けない指定で元画面アボート以外は処理を終了
                                 if ((mainViewModel.CalibrationErrorStop == false)
                                     || (AutoCheck == false)
-                                    || ((returncode != -1063)
-                                    && (returncode != -1064)))
+                                    || ((returncode != cLibraryManager.VOLTAGE_TRIPPED)
+                                    && (returncode != cLibraryManager.CURRENT_TRIPPED)))
                                 {
                                     state = eViewModelState.Idle;
                                     if (this.isCalibrateCheckJudgeView())
@@ -532,7 +532,7 @@ namespace LS3300CalSoft.ViewModel
                             if (returncode != cLibraryManager.NO_ERROR)
                             {
                                 // 結果入力中の中断要求はエラー表示なし
-                                if (returncode != -19)
+                                if (returncode != cLibraryManager.ABORT_PROCESSING)
                                 {
                                     this.setReportMessage(LS3300CalSoft.Properties.Resources.ErrorMessageOfCalibrationFounded, false);
                                     this.setReportMessage(ErrorMessage.GetErrorString(returncode), true);
@@ -540,8 +540,8 @@ namespace LS3300CalSoft.ViewModel
                                 // 続けない指定で元画面アボート以外は処理を終了
                                 if ((mainViewModel.CalibrationErrorStop == false)
                                     || (AutoCheck == false)
-                                    || ((returncode != -1063)
-                                    && (returncode != -1064)))
+                                    || ((returncode != cLibraryManager.VOLTAGE_TRIPPED)
+                                    && (returncode != cLibraryManager.CURRENT_TRIPPED)))
                                 {
                                     state = eViewModelState.Idle;
                                     if (this.isCalibrateCheckJudgeView())

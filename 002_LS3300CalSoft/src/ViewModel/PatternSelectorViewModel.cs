@@ -68,7 +68,7 @@ namespace LS3300CalSoft.ViewModel
             // 選択されたパターンファイルを解析し、結果を保持する
             Int32 result = listMaker.analyzePatternFile(SelectedFileName);
 
-            if (result == 0)
+            if (result == cLibraryManager.NO_ERROR)
             {
                 calibrateClearResult();
                 mainViewModel.NextPage();

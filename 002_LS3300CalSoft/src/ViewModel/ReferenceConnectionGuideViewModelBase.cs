@@ -885,7 +885,7 @@ namespace LS3300CalSoft.ViewModel
             Boolean ret = false;
             for (int i = 0; i < this.instrumentCount; ++i)
             {
-                if (this.instrument[i].getReturnValue() != 0)
+                if (this.instrument[i].getReturnValue() != cLibraryManager.NO_ERROR)
                 {
                     ret = true;
                 }
@@ -896,7 +896,7 @@ namespace LS3300CalSoft.ViewModel
         {
             for (int i = 0; i < this.instrumentCount; ++i)
             {
-                if (this.instrument[i].getReturnValue() != 0)
+                if (this.instrument[i].getReturnValue() != cLibraryManager.NO_ERROR)
                 {
                     this.setReportMessage(ErrorMessage.GetErrorString(this.instrument[i].getReturnValue()), true);
                 }

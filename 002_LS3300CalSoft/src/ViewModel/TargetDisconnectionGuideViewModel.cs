@@ -241,7 +241,7 @@ namespace LS3300CalSoft.ViewModel {
                         }
                         else
                         {
-                            if (backup.getReturnValue() != 0)
+                            if (backup.getReturnValue() != cLibraryManager.NO_ERROR)
                             {
                                 st = eViewModelState.Idle;
                                 setReportMessage(Resources.ErrorMessageOfRestoreFounded);
