@@ -416,45 +416,45 @@ namespace CalibrationClassLibrary
         protected override Int32 recvIdentify(ref String vendor, ref String model, ref String serialNumber)
         {
             Int32 r = 0;
-            String m1 = String.Empty;
-            String m2 = String.Empty;
+            String tempModel = String.Empty;
+            String convertedModel = String.Empty;
 
-            r = base.recvIdentify(ref vendor, ref m1, ref serialNumber);
+            r = base.recvIdentify(ref vendor, ref tempModel, ref serialNumber);
             if (r != NO_ERROR)
             {
                 return r;
             }
-            if (!MODEL_CONVERTER.TryGetValue(m1, out m2))
+            if (!MODEL_CONVERTER.TryGetValue(tempModel, out convertedModel))
             {
-                m2 = m1;
+                convertedModel = tempModel;
             }
-            model = m2;
+            model = convertedModel;
             return NO_ERROR;
         }
         protected override Int32 recvOption(ref String option)
         {
             Int32 r = 0;
-            String o1 = String.Empty;
-            String o2 = String.Empty;
+            String tempOption = String.Empty;
+            String convertedOption = String.Empty;
 
-            r = base.recvOption(ref o1);
+            r = base.recvOption(ref tempOption);
             if (r != NO_ERROR)
             {
                 return r;
             }
-            if (o1.IndexOf(OPTION_EXTERNAL1) >= 0)
+            if (tempOption.IndexOf(OPTION_EXTERNAL1) >= 0)
             {
-                o2 = o1.Replace(OPTION_EXTERNAL1, NAMEPLATE_EXTERNAL1);
+                convertedOption = tempOption.Replace(OPTION_EXTERNAL1, NAMEPLATE_EXTERNAL1);
             }
-            else if (o1.IndexOf(OPTION_EXTERNAL2) >= 0)
+            else if (tempOption.IndexOf(OPTION_EXTERNAL2) >= 0)
             {
-                o2 = o1.Replace(OPTION_EXTERNAL2, NAMEPLATE_EXTERNAL2);
+                convertedOption = tempOption.Replace(OPTION_EXTERNAL2, NAMEPLATE_EXTERNAL2);
             }
             else
             {
-                o2 = o1;
+                convertedOption = tempOption;
             }
-            option = o2;
+            option = convertedOption;
             return NO_ERROR;
         }
 
