@@ -209,13 +209,11 @@ namespace CalibrationClassLibrary
         }
         public override int open()
         {
-            int e = base.open();
-            return (e);
+            return (base.open());
         }
         public override int close()
         {
-            int e = base.close();
-            return (e);
+            return (base.close());
         }
         public override int initializeConfiguration()
         {
@@ -273,17 +271,15 @@ namespace CalibrationClassLibrary
         }
         internal override int selectOutput(eFunction function, bool external)
         {
-            int e = NO_ERROR;
             // 2750A and 2760A doesn't have a connector selection
             // 2560A output always enabled
-            return (e);
+            return (NO_ERROR);
         }
         internal override int selectOutput(eWiringType type, int priorityIndex)
         {
-            int e = NO_ERROR;
             // 2750A and 2760A doesn't have a wiring type selection
             // 2560A output always enabled
-            return (e);
+            return (NO_ERROR);
         }
         private int sendFunction(string function)
         {

@@ -63,12 +63,12 @@ namespace CalibrationClassLibrary
         /// shifted by its bit number, from bit 4 (16) to bit 9 (512), so flags can be added into
         /// masks without overlapping.
         /// </summary>
-        private const int COND_REG_SCV = 16;  /* Source Cmpensation Voltage */
-        private const int COND_REG_SCI = 32;  /* Source Cmpensation Current */
-        private const int COND_REG_TRPV = 64;  /* Voltage Tripped */
-        private const int COND_REG_TRPI = 128;  /* Current Tripped */
-        private const int COND_REG_EXT = 256;  /* External */
-        private const int COND_REG_ANS = 512;  /* Not Correct Set */
+        private const int COND_REG_SCV = 1 << (int)eConditionRegisterBit.SCV;  /* Source Cmpensation Voltage */
+        private const int COND_REG_SCI = 1 << (int)eConditionRegisterBit.SCI;  /* Source Cmpensation Current */
+        private const int COND_REG_TRPV = 1 << (int)eConditionRegisterBit.TRPV;  /* Voltage Tripped */
+        private const int COND_REG_TRPI = 1 << (int)eConditionRegisterBit.TRPI;  /* Current Tripped */
+        private const int COND_REG_EXT = 1 << (int)eConditionRegisterBit.EXT;  /* External */
+        private const int COND_REG_ANS = 1 << (int)eConditionRegisterBit.ANS;  /* Not Correct Set */
 
         /// <summary>
         /// Wiring type sent by sendSourceCurrentRange whenever the requested current range is above
@@ -517,7 +517,7 @@ namespace CalibrationClassLibrary
                 setConnectedSerialNumber(n, serial);
             }
 
-            // Only enabled units are checked. A missing unit returns -2, a configured serial that
+            // Only enabled units are checked. A missing unit returns NOT_OPENED, a configured serial that
             // differs returns NOT_MATCHED_INSTRUMENT, and an empty configured serial accepts
             // whatever unit is connected; ignored units may be absent or mismatched.
             for (int n = 0; n < getMaxUnit(); n++)
@@ -530,7 +530,7 @@ namespace CalibrationClassLibrary
                 {
                     if (connectionSerial == string.Empty)
                     {
-                        return -2; /* 未接続 */
+                        return NOT_OPENED; /* 未接続 */
                     }
                     else if (definedSerial != string.Empty && definedSerial != connectionSerial)
                     {
@@ -804,10 +804,10 @@ namespace CalibrationClassLibrary
         internal override int sendSourceCurrentRange(string range)
         {
             double value = 0.0;
-            // A range that cannot be parsed returns -15 without sending anything.
+            // A range that cannot be parsed returns INTERNAL_ERROR without sending anything.
             if (!double.TryParse(range, out value))
             {
-                return -15; /* 変換エラー */
+                return INTERNAL_ERROR; /* 変換エラー */
             }
 
             // Above 50 A the high-current wiring is set first and then the priority is chosen.
@@ -839,7 +839,7 @@ namespace CalibrationClassLibrary
                 }
             }
             // The range text is sent as the caller gave it, not the parsed value.
-            return send(":SOUR:CURR:RANG " + range.ToString());
+            return send(":SOUR:CURR:RANG " + range);
         }
 
         internal override int sendSourceCurrentLevelValue(string levelValue)
@@ -851,7 +851,7 @@ namespace CalibrationClassLibrary
         {
             // The sensor range uses the current range command with an AUX prefix, for example
             // :SOUR:CURR:RANG AUX,0.5.
-            return send(":SOUR:CURR:RANG AUX," + range.ToString());
+            return send(":SOUR:CURR:RANG AUX," + range);
         }
 
         internal override int sendSourceSensorLevelValue(string levelValue)
