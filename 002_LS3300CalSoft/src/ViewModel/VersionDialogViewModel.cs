@@ -72,7 +72,7 @@ namespace LS3300CalSoft.ViewModel {
             Assembly assembly = Assembly.GetExecutingAssembly();
 
             Attribute[] attributes =(Attribute[])assembly.GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false);
-            ApplicationCopyright = ((AssemblyCopyrightAttribute)(attributes[0])).Copyright.ToString();
+            ApplicationCopyright = ((AssemblyCopyrightAttribute)(attributes[0])).Copyright;
             
             AssemblyTitleAttribute asTitle = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute));
             ApplicationName = asTitle.Title;
