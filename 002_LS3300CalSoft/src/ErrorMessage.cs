@@ -33,8 +33,8 @@ namespace LS3300CalSoft
         }
         /// <summary>
         /// The resource strings are read once, when the class is first used, so the language in
-        /// effect at that moment fixes every message; the -50 entry joins two resources into one
-        /// message.
+        /// effect at that moment fixes every message; the PATTERN_FILE_ERROR entry joins two
+        /// resources into one message.
         /// </summary>
         static readonly Dictionary<int, string> table = new Dictionary<int, string>(){
             {cLibraryManager.NO_ERROR,LS3300CalSoft.Properties.Resources.ErrorMessageOfNoError},
