@@ -517,9 +517,9 @@ namespace CalibrationClassLibrary
                 setConnectedSerialNumber(n, serial);
             }
 
-            // Only enabled units are checked. A missing unit returns NOT_OPENED, a configured serial that
-            // differs returns NOT_MATCHED_INSTRUMENT, and an empty configured serial accepts
-            // whatever unit is connected; ignored units may be absent or mismatched.
+            // Only enabled units are checked. A missing unit returns NOT_OPENED, a configured
+            // serial that differs returns NOT_MATCHED_INSTRUMENT, and an empty configured serial
+            // accepts whatever unit is connected; ignored units may be absent or mismatched.
             for (int n = 0; n < getMaxUnit(); n++)
             {
                 string connectionSerial = getConnectedSerialNumber(n);
