@@ -196,14 +196,14 @@ namespace CalibrationClassLibrary
 			setConnectedVendor(vendor);
 			setConnectedModel(model);
 			if (!isSettableConnectedSerialNumber()) { setConnectedSerialNumber(sn); }
-			if (getDefinedModel() != model) { return -35; }
+			if (getDefinedModel() != model) { return NOT_MATCHED_INSTRUMENT; }
 
 			// オプション情報の存在を確認
 			ret = recvOption(ref option);
 			setConnectedOption(option);
 			if (ret != NO_ERROR) { return ret; }
 
-			if (option.IndexOf(getDefinedOption()) < 0) { return -36; }
+			if (option.IndexOf(getDefinedOption()) < 0) { return NOT_MATCHED_OPTION; }
 
 			#endregion
 
