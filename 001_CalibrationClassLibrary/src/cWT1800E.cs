@@ -87,8 +87,8 @@ namespace CalibrationClassLibrary {
             if (element < MIN_ELEMENT_NO || element > MAX_ELEMENT_NO) {
                 return eElementType._Blank;
             }
-            string d = this.getDefinedModel();
-            return ELEMENT_TYPE_CONVERTER[d][element];
+            string model = this.getDefinedModel();
+            return ELEMENT_TYPE_CONVERTER[model][element];
         }
     }
 }
