@@ -572,7 +572,7 @@ namespace CalibrationClassLibrary
                 });
                 if (task == null)
                 {
-                    return -15;
+                    return INTERNAL_ERROR;
                 }
                 return 0;
             }

@@ -910,7 +910,7 @@ public abstract class cTargetInstrument : cInstrumentSub, iLibrarySubject
                 });
 
                 if (t == null)
-                    return -15;
+                    return INTERNAL_ERROR;
                 
                 return NO_ERROR;
             }
