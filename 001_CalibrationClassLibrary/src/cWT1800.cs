@@ -568,7 +568,7 @@ namespace CalibrationClassLibrary
 
             if (!isOpened())
             {
-                return -2;
+                return cInstrument.NOT_OPENED;
             }
 
             errorCode = initializeCommand();
@@ -851,7 +851,7 @@ namespace CalibrationClassLibrary
             }
             else
             {
-                return -14;
+                return cInstrument.NOT_SUPPORTED;
             }
 
             errorCode = sendNumericNormalItem(DATA_INDEX, element, converter[type]);
@@ -876,7 +876,7 @@ namespace CalibrationClassLibrary
 
         internal override int selectMeasurementSigma(string element, cTargetInstrument.eMeasurementUnit type, cTargetInstrument.eMeasurementItem item)
         {
-            return -14;
+            return cInstrument.NOT_SUPPORTED;
         }
 
         private int sendNumericNormalItem(int index, string element, string function)

@@ -455,7 +455,7 @@ namespace CalibrationClassLibrary
 
             if (!isOpened())
             {
-                return -2;
+                return cInstrument.NOT_OPENED;
             }
 
             ret = initializeCommand();
@@ -810,7 +810,7 @@ namespace CalibrationClassLibrary
             }
             else
             {
-                return -14;
+                return cInstrument.NOT_SUPPORTED;
             }
 
             ret = sendNumericNormalItem(DATA_INDEX, element, convertor[type]);
@@ -855,7 +855,7 @@ namespace CalibrationClassLibrary
             }
             else
             {
-                return -14;
+                return cInstrument.NOT_SUPPORTED;
             }
 
             ret = sendNumericNormalItem( DATA_INDEX, "SIGM", convertor[type]);
